@@ -242,7 +242,7 @@ public class MatchSimulator : MonoBehaviour
 				if (PlayerAID.Equals(Program.instance.PlayerID))
 				{
 					PlayerA.mainTexture = Program.instance.circle;
-					GameObject[] clubListPlayer = Program.instance.clubListPlayer;
+					GameObject[] clubListPlayer = Program.instance.clubListPlayer.ToArray();
 					foreach (GameObject gameObject in clubListPlayer)
 					{
 						if (gameObject.name.Equals(PlayerBID.ToString()))
@@ -255,7 +255,7 @@ public class MatchSimulator : MonoBehaviour
 				else if (PlayerBID.Equals(Program.instance.PlayerID))
 				{
 					PlayerB.mainTexture = Program.instance.circle;
-					GameObject[] clubListPlayer = Program.instance.clubListPlayer;
+					GameObject[] clubListPlayer = Program.instance.clubListPlayer.ToArray();
 					foreach (GameObject gameObject2 in clubListPlayer)
 					{
 						if (gameObject2.name.Equals(PlayerAID.ToString()))
