@@ -18,14 +18,15 @@ public class PlayerManager : MonoBehaviour
     {
         instance = this;
 
-        // A missing or unreadable file is ignored, so coins start at 0 and the next Save
-        // overwrites the file.
+        // A missing or unreadable file is replaced at once by one with 0 coins, so later Loads
+        // find it.
         try
         {
             Load();
         }
         catch
         {
+            Save();
         }
 
         UIManager.instance.UpdatePlayerHUD();
