@@ -75,13 +75,14 @@ public class StoreManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Resets the tournament count and pays 25000 coins. Load runs straight after Save to re-read
-	/// the stored player state.
+	/// Resets the tournament count, takes the collect tap off the label and pays 25000 coins. Load
+	/// runs straight after Save to re-read the stored player state.
 	/// </summary>
 	public void CollectTournamentGift()
 	{
 		PlayerManager.instance.playedDrafts = 0;
 		playedDrafts.text = "Play 5 tournaments to earn 25K coins!";
+		playedDrafts.GetComponent<UIEventTrigger>().onClick.Clear();
 		PlayerManager.instance.gold += 25000;
 		PlayerManager.instance.Save();
 		PlayerManager.instance.Load();
@@ -90,16 +91,14 @@ public class StoreManager : MonoBehaviour
 
 	private void PopOptions(string social, string url, int coins)
 	{
-		// Coins are granted when OK is pressed. The matching flag set afterwards stops the button
-		// from offering them again.
+		// Coins are granted when OK is pressed. The matching flag, saved with them, stops the
+		// button from offering them again.
 		AndroidNativePopups.OpenAlertDialog("FREE COINS", "Follow us on " + social + " to earn " + coins + " coins?", "Cancel", "OK", delegate
 		{
 		}, delegate
 		{
 			OpenURL(url);
 			PlayerManager.instance.gold += coins;
-			PlayerManager.instance.Save();
-			UIManager.instance.UpdatePlayerHUD();
 			if (social.Equals("Instagram"))
 			{
 				PlayerManager.instance.p.Instagram = true;
@@ -112,6 +111,8 @@ public class StoreManager : MonoBehaviour
 			{
 				PlayerManager.instance.p.Facebook = true;
 			}
+			PlayerManager.instance.Save();
+			UIManager.instance.UpdatePlayerHUD();
 		});
 	}
 
