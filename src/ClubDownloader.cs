@@ -25,7 +25,7 @@ public class ClubDownloader : MonoBehaviour
             // Each download must finish before its texture is read, so requests run one at a time.
             yield return www;
             Texture2D texture = www.texture;
-            File.WriteAllBytes("/Users/Ixbelio/Desktop/CLUBS/" + PlayerGenerator.instance.allRoundData[i].Club_Id + ".png", texture.EncodeToPNG());
+            File.WriteAllBytes(Application.persistentDataPath + "/" + PlayerGenerator.instance.allRoundData[i].Club_Id + ".png", texture.EncodeToPNG());
         }
     }
 }

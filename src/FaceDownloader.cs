@@ -21,6 +21,11 @@ public class FaceDownloader : MonoBehaviour
         instance = this;
     }
 
+    private void Start()
+    {
+        StartCoroutine(StartDownload());
+    }
+
 
     public IEnumerator StartDownload()
     {

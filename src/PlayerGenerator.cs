@@ -63,5 +63,8 @@ public class PlayerGenerator : MonoBehaviour
         GameData loadedData = JsonUtility.FromJson<GameData>(dataAsJson);
 
         allRoundData = loadedData.allRoundData;
+        // One entry a card, for the faces FaceDownloader fills in.
+        playerData = new List<PlayerData>();
+        foreach (RoundData card in allRoundData) playerData.Add(new PlayerData());
     }
 }
