@@ -6,7 +6,7 @@ using Xunit;
 public class StoreTests
 {
     static string Screens() => string.Join(",", Launcher.Find("UIRoot").transform.Cast<Transform>()
-        .Where(t => t.gameObject.activeSelf).Select(t => t.name));
+        .Where(t => t.gameObject.activeSelf && t.gameObject != FaceDownloader.instance.download_window).Select(t => t.name));
 
     static void SetPlayed(int count)
     {
