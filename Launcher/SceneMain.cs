@@ -90,6 +90,8 @@ public static class SceneMain
         ui.futSummaryPanel = screens["FutsummaryPage"];
         ((Manager)scripts[typeof(Manager)]).UIRoot = uiRoot;
         ((OptionsManager)scripts[typeof(OptionsManager)]).playerGeneretaor = scripts[typeof(PlayerGenerator)].gameObject;
+        Child(screens["showSavedDraft"], "sub_menu_saved");
+        Child(screens["showSavedDraft"], "res_menu_saved");
 
         foreach (MonoBehaviour script in scripts.Values) FillFields(script);
     }

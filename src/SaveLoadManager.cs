@@ -146,8 +146,10 @@ public class SaveLoadManager : MonoBehaviour
 		}
 
 		// dataToSave accumulates across saves, and the whole list is rewritten to the file each
-		// time.
+		// time. Load then rebuilds the on-screen list from the file.
 		Serialize<RoundData>(dataToSave);
+
+		Load();
 	}
 
 	public void Load()
@@ -166,9 +168,9 @@ public class SaveLoadManager : MonoBehaviour
 
 			List<RoundData> all = GenericDeSerialize<RoundData>();
 
-			savedFormations = Separat(dataToSave);
 			// Distinct compares references because RoundData does not override Equals.
 			dataToSave = all.Distinct().ToList();
+			savedFormations = Separat(dataToSave);
 
 			for (int i = 0; i < savedFormations.Count; i++)
 			{
