@@ -28,7 +28,7 @@ public static class SceneMain
     {
         "mainMenu", "enterDraft", "FutsummaryPage", "simulateTournament", "matchWindow", "myClub", "myCards",
         "myDrafts", "showSavedDraft", "packsPage", "packShoppage", "store", "squad_building", "squadDraft",
-        "myCardsSquadDraft", "squadDraftFilter",
+        "squadDraftFilter",
     };
 
     /// <summary>The screen a script's references sit on ("Script" for all its fields, "Script.field" for one).</summary>
@@ -52,7 +52,7 @@ public static class SceneMain
         { "UIManager.FinalRoundStats", "simulateTournament" }, { "UIManager.startMatchLabel", "matchWindow" },
         { "UIManager.backButton", "FutsummaryPage" }, { "UIManager.simulate", "FutsummaryPage" },
         { "UIManager.settingWindow_savedDraft", "showSavedDraft" }, { "UIManager.settingWindow_squadbuilding", "squadDraft" },
-        { "UIManager.back_button_squad_cards", "myCardsSquadDraft" }, { "MainMenyManager", "enterDraft" },
+        { "UIManager.back_button_squad_cards", "myCards" }, { "MainMenyManager", "enterDraft" },
         { "MainMenyManager.back_button_mycards", "myCards" }, { "MainMenyManager.back_button_mycards_squad_draft", "myCards" },
     };
 
@@ -62,7 +62,7 @@ public static class SceneMain
         "Manager.modalPrefab", "Manager.formationModalPrefab", "Manager.randomFormation", "UIManager.finishButton",
         "UIManager.backButton", "UIManager.startMatchLabel", "FaceDownloader.download_window", "PackManager.finishButton",
         "PackManager.fire_works", "TournamentManager2.button_continue", "TournamentManager2.FinishLabel",
-        "MatchSimulator.FinishLabel", "Program.continueButton", "SquadManager.rewardWindow",
+        "MatchSimulator.FinishLabel", "Program.continueButton", "SquadManager.rewardButtons",
     };
 
     static GameObject uiRoot;
@@ -84,6 +84,7 @@ public static class SceneMain
 
         MainMenyManager menu = (MainMenyManager)scripts[typeof(MainMenyManager)];
         foreach (string name in Screens.Where(s => s != "matchWindow")) SetField(menu, name, screens[name]);
+        menu.myCardsSquadDraft = screens["myCards"];
         UIManager ui = (UIManager)scripts[typeof(UIManager)];
         ui.matchWindow = screens["matchWindow"];
         ui.simulatePanel = screens["simulateTournament"];
@@ -205,13 +206,29 @@ public static class SceneMain
                     Child(reward, "coins", typeof(UILabel));
                     Child(reward, "pack", typeof(UILabel));
                     Child(reward, "packSprite", typeof(UISprite));
-                    Child(item, "finished", typeof(UISprite));
+                    Child(item, "frame");
+                    Child(item, "finished", typeof(UISprite)).SetActive(false);
                     return item;
                 }
             case "SquadManager.req": return Prefab(name, typeof(UILabel));
+            case "SquadManager.rewardWindow":
+                {
+                    GameObject window = Child(home, name, typeof(UIWidget));
+                    window.GetComponent<UIWidget>().alpha = 0;
+                    return window;
+                }
+            case "SquadManager.challengeSprite":
+            case "SquadManager.finishSprite":
+            case "SquadManager.finishLabel":
+                {
+                    UIWidget reveal = (UIWidget)Blank(((SquadManager)script).rewardWindow, name, name == "finishLabel" ? typeof(UILabel) : typeof(UISprite));
+                    reveal.alpha = 0;
+                    reveal.transform.localScale = Vector3.one * 3;
+                    return reveal;
+                }
             case "SquadManager.rewardButtons":
                 {
-                    GameObject buttons = Child(home, name);
+                    GameObject buttons = Child(((SquadManager)script).rewardWindow, name);
                     Child(buttons, "back");
                     Child(buttons, "continue", typeof(UIEventTrigger));
                     return buttons;

@@ -82,13 +82,13 @@ public class SquadManager : MonoBehaviour
 	private void Start()
 	{
 		// Challenges are registered in this fixed order, and index i in challenges always pairs
-		// with index i in challengeList. Load replaces challenges with the saved list, so the
+		// with index i in challengeList. Load copies the saved flags by index, so the
 		// saved file is read back on the assumption that its entries come in this same order. New
 		// challenges should therefore be added at the end.
 		Create_Squad_Challenge_Visual("STARTING XI", "Exchange a squad with +80 team chemistry for a Gold Players Pack.", "Gold", "goldpack", 0, "XIChallenge", "kasjdkjas", new string[2] { " - Min. Team Chemistry : 80", " - Number of Players in the Squad : 11" }, 0, 80, 11, 11, 11, -1, -1, use_different: false, "goldpack", "OpenGoldPackRegular");
-		Create_Squad_Challenge_Visual("THE PUZZLER", "Exchange a squad with Three Nations and Two Leagues.", "Gold", "goldpack", 10000, "THE PUZZLER", "kajskaslj", new string[7] { " - Players from different Leagues: Exactly 2", " - Max 6 Players from the same League", " - Players from different Nations: Exactly 3", " - Max 4 Players from the same Nation", " - Min. Team Rating: 77", " - Min. Team Chemistry: 100", " - Number of Players in the Squad: 11" }, 77, 100, 11, 4, 6, 2, 3, use_different: true, "goldpack", "OpenGoldPackRegular");
-		Create_Squad_Challenge_Visual("INTERMEDIATE", "Exchange a squad with Five Nations and Three Leagues.", "Rare Gold", "goldpack", 15000, "INTERMEDIATE", "ksajdkjasdl", new string[7] { " - Players from different Leagues: Exactly 3", " - Max 4 Players from the same League", " - Players from different Nations: Exactly 5", " - Max 3 Players from the same Nation", " - Min. Team Rating: 78", " - Min. Team Chemistry: 100", " - Number of Players in the Squad: 11" }, 78, 100, 11, 3, 4, 4, 3, use_different: false, "goldpack", "OpenGoldPremiumPackRegular");
-		Create_Squad_Challenge_Visual("TOUGH", "Exchange a squad with Six Nations and Six Leagues.", "Gold Premium", "goldpack", 25000, "TOUGH", "sakljdkajs", new string[7] { " - Players from different Leagues: Exactly 6", " - Max 2 Players from the same League", " - Players from different Nations: Exactly 6", " - Max 2 Players from the same Nation", " - Min. Team Rating: 80", " - Min. Team Chemistry: 89", " - Number of Players in the Squad: 11" }, 78, 100, 11, 2, 2, 6, 6, use_different: false, "goldpack", "OpenGoldPremiumPackRegular");
+		Create_Squad_Challenge_Visual("THE PUZZLER", "Exchange a squad with Three Nations and Two Leagues.", "Gold", "goldpack", 10000, "THE PUZZLER", "kajskaslj", new string[7] { " - Players from different Leagues: Exactly 2", " - Max 6 Players from the same League", " - Players from different Nations: Exactly 3", " - Max 4 Players from the same Nation", " - Min. Team Rating: 77", " - Min. Team Chemistry: 100", " - Number of Players in the Squad: 11" }, 77, 100, 11, 4, 6, 3, 2, use_different: true, "goldpack", "OpenGoldPackRegular");
+		Create_Squad_Challenge_Visual("INTERMEDIATE", "Exchange a squad with Five Nations and Three Leagues.", "Rare Gold", "goldpack", 15000, "INTERMEDIATE", "ksajdkjasdl", new string[7] { " - Players from different Leagues: Exactly 3", " - Max 4 Players from the same League", " - Players from different Nations: Exactly 5", " - Max 3 Players from the same Nation", " - Min. Team Rating: 78", " - Min. Team Chemistry: 100", " - Number of Players in the Squad: 11" }, 78, 100, 11, 3, 4, 5, 3, use_different: false, "goldpack", "OpenGoldPremiumPackRegular");
+		Create_Squad_Challenge_Visual("TOUGH", "Exchange a squad with Six Nations and Six Leagues.", "Gold Premium", "goldpack", 25000, "TOUGH", "sakljdkajs", new string[7] { " - Players from different Leagues: Exactly 6", " - Max 2 Players from the same League", " - Players from different Nations: Exactly 6", " - Max 2 Players from the same Nation", " - Min. Team Rating: 80", " - Min. Team Chemistry: 89", " - Number of Players in the Squad: 11" }, 80, 89, 11, 2, 2, 6, 6, use_different: false, "goldpack", "OpenGoldPremiumPackRegular");
 		Create_Squad_Challenge_Visual("HYBRID MASTER", "Exchange a squad with Nine Nations and Seven Leagues to become the Hybrid Master.", "Special", "silverpack", 50000, "HYBRID MASTER", "ajdiuqiouf", new string[5] { " - Players from different Leagues: Exactly 7", " - Players from different Nations: Exactly 9", " - Min. Team Rating: 82", " - Min. Team Chemistry: 86", " - Number of Players in the Squad: 11" }, 82, 86, 11, 11, 11, 9, 7, use_different: true, "silverpack", "OpenLegendRegular");
 		// If no save file exists yet, or it cannot be read, the exception is swallowed and the
 		// in-code challenge definitions built above stay in use.
@@ -105,7 +105,6 @@ public class SquadManager : MonoBehaviour
 			{
 				challengeList[i].transform.GetChild(3).gameObject.SetActive(value: true);
 				challengeList[i].GetComponent<BoxCollider>().enabled = false;
-				break;
 			}
 		}
 	}
@@ -283,7 +282,6 @@ public class SquadManager : MonoBehaviour
 		activePosition = position;
 		dataList.Remove(data);
 		FilterManager.instance.Reset();
-		FilterManager.instance.data.Add(data);
 		MainMenyManager.instance.MyCardsFromSquadDraft();
 		activeData = data;
 	}
@@ -489,7 +487,7 @@ public class SquadManager : MonoBehaviour
 				if (team_chem >= currentChallenge.min_TeamChemistry)
 				{
 					// Groups the squad by nationality, largest group first, so the per-nation cap
-					// is tested against each nation's count.
+					// is tested against the largest nation's count.
 					var enumerable = from a in (from x in dataList
 							group x by x.Nationality into g
 							select new { g, count = g.Count() }).OrderByDescending(a => a.count)
@@ -541,12 +539,14 @@ public class SquadManager : MonoBehaviour
 								{
 									OptionsManager.instance.PopUp(string.Empty, "Your squad hasn't met all requirements.");
 								}
+								break;
 							}
 						}
 						else
 						{
 							OptionsManager.instance.PopUp(string.Empty, "Your squad hasn't met all requirements.");
 						}
+						break;
 					}
 				}
 				else
@@ -780,14 +780,15 @@ public class SquadManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The deserialized list replaces challenges outright. The Finished flags are then copied onto
-	/// the tiles with the same index.
+	/// The saved Finished flags are copied onto the challenges with the same index (the tiles are
+	/// bound to those), and then onto the tiles.
 	/// </summary>
 	public void Load()
 	{
 		try
 		{
-			challenges = GenericDeSerialize<Challenge>();
+			List<Challenge> saved = GenericDeSerialize<Challenge>();
+			for (int i = 0; i < saved.Count; i++) challenges[i].Finished = saved[i].Finished;
 		}
 		catch (Exception)
 		{
@@ -798,7 +799,6 @@ public class SquadManager : MonoBehaviour
 			{
 				challengeList[i].transform.GetChild(3).gameObject.SetActive(value: true);
 				challengeList[i].GetComponent<BoxCollider>().enabled = false;
-				break;
 			}
 		}
 	}
@@ -806,6 +806,7 @@ public class SquadManager : MonoBehaviour
 	private void Save()
 	{
 		Serialize<Challenge>(challenges);
+		Load();
 	}
 
 	/// <summary>
