@@ -118,8 +118,8 @@ public class StoreTests
             ("OpenPacksShop", "packShoppage", false), ("OpenPacksPageFromShop", "packsPage", false),
             ("OpenShopFromPackPage", "packShoppage", false), ("ClosePacksShop", "mainMenu", true),
             ("OpenSquadBuilding", "squad_building", false), ("OpenSquadDraft", "squadDraft", false),
-            ("MyCardsFromSquadDraft", "myCardsSquadDraft", false), ("OpenFilterSquadDraft", "squadDraftFilter", false),
-            ("BackFromFilterSquadDraft", "myCardsSquadDraft", false), ("SquadDraftFromMyCards", "squadDraft", false),
+            ("MyCardsFromSquadDraft", "myCards", false), ("OpenFilterSquadDraft", "squadDraftFilter", false),
+            ("BackFromFilterSquadDraft", "myCards", false), ("SquadDraftFromMyCards", "squadDraft", false),
             ("CloseSquadDraft", "squad_building", false), ("CloseSquadBuilding", "mainMenu", true),
         };
         foreach (var step in steps)
