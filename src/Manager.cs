@@ -435,6 +435,7 @@ public class Manager : MonoBehaviour
                             if (data.possiblePostions[j].Equals(data.Club_Position))
                             {
 				                formationList[i].transform.GetChild(0).transform.GetChild(0).GetComponent<UILabel>().color = new Color(1f, 0.92f, 0.016f, 1f);
+                                data.Chemistry = 3;
                                 data.OutOfPosition = true;
                                 data.TotalyOutOfPosition = false;
                                 data.InPoisiton = false;
