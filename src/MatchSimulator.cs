@@ -95,6 +95,8 @@ public class MatchSimulator : MonoBehaviour
 		// This must run after ResetStats, which clears both face URLs. UpdateMatchHUD then fills
 		// only the opponent's, so the empty URL marks the user.
 		UpdateMatchHUD(data[index].PlayerA, data[index].PlayerB, index);
+		// The opponent's scorers come from its club, named by the file of its badge address.
+		ClubConverter.instance.GetTeam(System.IO.Path.GetFileNameWithoutExtension(PlayerA.GetComponent<PlayerClub>().playerFaceURL + PlayerB.GetComponent<PlayerClub>().playerFaceURL));
 		// Scorer cards from the previous match are hidden and moved out of the grids, so the grids
 		// lay out only the new goals.
 		for (int i = 0; i < goalMakersList.Count; i++)
@@ -155,6 +157,7 @@ public class MatchSimulator : MonoBehaviour
 						ScoreB = UnityEngine.Random.Range(2, 5);
 						ScoreA = UnityEngine.Random.Range(0, 1);
 						lost = false;
+						rewardCount++;
 					}
 					else
 					{

@@ -372,29 +372,6 @@ public class Program : MonoBehaviour
 
                     for (int i = 0; i < clubListPlayer.Count; i++)
                     {
-                        if (random == 1)
-                        {
-                            if (clubListPlayer[i].name.Equals(m.PlayerA.ToString()))
-                            {
-                                GameObject newObject = NGUITools.AddChild(parent_prize.gameObject, clubListPlayer[i]);
-                                NGUITools.SetActive(newObject, false);
-                                newObject.name = "" + m.PlayerA;
-
-                                newObject.GetComponent<PlayerClub>().playerFaceURL = clubListPlayer[i].GetComponent<PlayerClub>().playerFaceURL;
-                            }
-                        }
-                        else if (random == 2)
-                        {
-                            if (clubListPlayer[i].name.Equals(m.PlayerB.ToString()))
-                            {
-                                GameObject newObject = NGUITools.AddChild(parent_prize.gameObject, clubListPlayer[i]);
-                                NGUITools.SetActive(newObject, false);
-                                newObject.name = "" + m.PlayerB;
-
-                                newObject.GetComponent<PlayerClub>().playerFaceURL = clubListPlayer[i].GetComponent<PlayerClub>().playerFaceURL;
-                            }
-                        }
-
                         // If the ID of the player is one of the finalists, then display it as the player
                         if (PlayerID.Equals(m.PlayerA))
                         {
@@ -416,6 +393,29 @@ public class Program : MonoBehaviour
                                     clubListPlayer[j].GetComponent<PlayerClub>().playerFaceURL = "";
                                     clubListPlayer[j].GetComponent<UITexture>().mainTexture = circle;
                                 }
+                            }
+                        }
+
+                        if (random == 1)
+                        {
+                            if (clubListPlayer[i].name.Equals(m.PlayerA.ToString()))
+                            {
+                                GameObject newObject = NGUITools.AddChild(parent_prize.gameObject, clubListPlayer[i]);
+                                NGUITools.SetActive(newObject, false);
+                                newObject.name = "" + m.PlayerA;
+
+                                newObject.GetComponent<PlayerClub>().playerFaceURL = clubListPlayer[i].GetComponent<PlayerClub>().playerFaceURL;
+                            }
+                        }
+                        else if (random == 2)
+                        {
+                            if (clubListPlayer[i].name.Equals(m.PlayerB.ToString()))
+                            {
+                                GameObject newObject = NGUITools.AddChild(parent_prize.gameObject, clubListPlayer[i]);
+                                NGUITools.SetActive(newObject, false);
+                                newObject.name = "" + m.PlayerB;
+
+                                newObject.GetComponent<PlayerClub>().playerFaceURL = clubListPlayer[i].GetComponent<PlayerClub>().playerFaceURL;
                             }
                         }
                     }
