@@ -137,6 +137,7 @@ public class TournamentManager2 : MonoBehaviour
         List<List<RoundData>> seperatedData = new List<List<RoundData>>();
         List<RoundData> random_of_data = PlayerGenerator.instance.allRoundData.Take(700).ToList();
         seperatedData = Separat(random_of_data);
+        randomNumbers_bottom.Clear();
         System.Random rnd = new System.Random();
 
         // Player_Id 0 makes the first half of the club groups eligible, and any other value makes
@@ -562,9 +563,9 @@ public class TournamentManager2 : MonoBehaviour
             }
             else
             {
-                if (tournamentData_round_4[0].Rating > tournamentData_round_4[1].Rating)
+                if (tournamentData_round_4[0].Rating < tournamentData_round_4[1].Rating)
                 {
-                    if (tournamentData_round_4[0].Rating - tournamentData_round_4[1].Rating >= 4)
+                    if (tournamentData_round_4[1].Rating - tournamentData_round_4[0].Rating >= 4)
                     {
                         ScoreB = UnityEngine.Random.Range(3, 4);
                         ScoreA = UnityEngine.Random.Range(1, 2);
@@ -579,7 +580,7 @@ public class TournamentManager2 : MonoBehaviour
                         get_team_counter += 1;
                     }
                 }
-                else if (tournamentData_round_4[0].Rating < tournamentData_round_4[1].Rating)
+                else if (tournamentData_round_4[0].Rating > tournamentData_round_4[1].Rating)
                 {
                     if (tournamentData_round_4[0].Rating - tournamentData_round_4[1].Rating >= 4)
                     {
@@ -1090,7 +1091,7 @@ public class TournamentManager2 : MonoBehaviour
     }
 
     /// <summary>
-    /// This list is shared by both CreateTeams calls and is emptied only by PickNumber.
+    /// The eligible club groups of the bracket being built; CreateTeams refills it for each bracket.
     /// </summary>
     private static List<int> randomNumbers_bottom = new List<int>();
     private static int PickNumber()
