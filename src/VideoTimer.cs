@@ -66,7 +66,7 @@ public class VideoTimer : MonoBehaviour {
 					res += ((int)time / 3600).ToString() + "h " ;
 					time-=((int)time / 3600) * 3600; 
 					res += ((int)time / 60).ToString("00") + "m ";
-					res += (time % 60).ToString("00") + "s";
+					res += ((int)time % 60).ToString("00") + "s";
 
 			
 

@@ -165,13 +165,11 @@ public class TournamentTests
     [Fact]
     public void CoinsAndPacksGrowWithTheVictories()
     {
+        const string S = "OpenSilverPackRegular", G = "OpenGoldPackRegular", P = "OpenGoldPremiumPackRegular";
         var rewards = new (int counter, int coins, string[] packs)[]
         {
-            (1, 2000, new[] { "OpenSilverPackRegular", "OpenSilverPackRegular", "OpenSilverPackRegular" }),
-            (2, 4000, new[] { "OpenSilverPackRegular", "OpenSilverPackRegular", "OpenSilverPackRegular" }),
-            (3, 8000, new[] { "OpenGoldPackRegular", "OpenGoldPackRegular", "OpenSilverPackRegular" }),
-            (4, 16000, new[] { "OpenGoldPackRegular", "OpenGoldPackRegular", "OpenGoldPremiumPackRegular" }),
-            (5, 32000, new[] { "OpenGoldPremiumPackRegular", "OpenGoldPremiumPackRegular", "OpenGoldPremiumPackRegular" }),
+            (1, 2000, new[] { S, S, S }), (2, 4000, new[] { S, S, S }), (3, 8000, new[] { G, G, S }),
+            (4, 16000, new[] { G, G, P }), (5, 32000, new[] { P, P, P }),
         };
         foreach (var reward in rewards)
         {
