@@ -249,7 +249,7 @@ public class PackManager : MonoBehaviour
 
     IEnumerator OpenPack(GameObject tmp, Pack p, int min_rating, int max_rating)
     {
-        pack_count++;
+        if (!p.arivedFromShop) pack_count++;
         // Card pool for the eight common cards: Gold cards rated 77 up to max_rating, plus every
         // Silver card whatever its rating. min_rating does not filter this pool.
         RoundData[] getAllItems = Array.FindAll(PlayerGenerator.instance.allRoundData, c => (c.Rating >= 77 && c.Rating <= max_rating && c.Card_Type == "Gold") || c.Card_Type == "Silver").ToArray<RoundData>();
@@ -806,9 +806,8 @@ public class PackManager : MonoBehaviour
 
         if (!p.arivedFromShop)
         {
-            // pack_count counts every pack opened by this manager, including shop packs.
-            // Tournament rewards always give exactly three packs, so the third opening returns to
-            // the draft.
+            // pack_count counts the tournament packs opened. Tournament rewards always give
+            // exactly three packs, so the third opening returns to the draft.
             if (pack_count < 3)
             {
                 if (pack_count == 1)

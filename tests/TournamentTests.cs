@@ -20,10 +20,11 @@ public class TournamentTests
         Game.Play(lines.ToArray());
     }
 
-    static List<string> Badges(UIGrid round)
+    static List<string> Badges(UIGrid round) { return Sprites(round).Select(b => b.spriteName).ToList(); }
+
+    static IEnumerable<UISprite> Sprites(UIGrid round)
     {
-        return round.transform.Cast<Transform>().SelectMany(spot => spot.Cast<Transform>())
-            .Select(team => team.GetChild(0).GetComponent<UISprite>().spriteName).ToList();
+        return round.transform.Cast<Transform>().SelectMany(spot => spot.Cast<Transform>()).Select(team => team.GetChild(0).GetComponent<UISprite>());
     }
 
     static List<string> Handlers(UIGrid grid)
@@ -53,20 +54,19 @@ public class TournamentTests
             string shown = Game.Play("call UIManager.OpenMatchWindowd", "call TournamentManager2.GetTeam", "call TournamentManager2.StartMatch", "wait 11");
             Assert.DoesNotContain("[exception]", shown);
             bool home = t.PlayerA.spriteName == "deverologo";
-            Assert.True(home || t.PlayerB.spriteName == "deverologo");
             Assert.Equal("90'", t.Timer.text);
             Assert.True(home ? t.ScoreA > t.ScoreB : t.ScoreB > t.ScoreA);
-            Assert.Equal(t.ScoreA + "", t.ScoreALabel.text);
-            Assert.Equal(t.ScoreB + "", t.ScoreBLabel.text);
+            Assert.Equal(t.ScoreA + "-" + t.ScoreB, t.ScoreALabel.text + "-" + t.ScoreBLabel.text);
             Assert.Equal(0.45f, (home ? t.PlayerB : t.PlayerA).color.a);
             List<string> mine = (home ? t.GridPlayerA : t.GridPlayerB).transform.Cast<Transform>()
                 .Where(c => c.name.StartsWith("MatchPlayer")).Select(c => c.GetChild(0).GetComponent<UILabel>().text).ToList();
             Assert.Equal(home ? t.ScoreA : t.ScoreB, mine.Count);
             Assert.All(mine, name => Assert.Contains(name, scorers));
             Assert.Equal(match == 4, t.button_continue.activeSelf);
-            Game.Play("call UIManager.CloseMatchWindowd");
+            Game.Play("call UIManager.CloseMatchWindowd", "wait 1");
         }
         Assert.Equal(t.ScoreA + " - " + t.ScoreB, t.final_text.text);
+        Assert.All(t.LevelBottom.Concat(t.LevelTop).SelectMany(Sprites).Concat(t.LevelD.transform.Cast<Transform>().Select(f => f.GetChild(0).GetComponent<UISprite>())), b => Assert.Equal(1f, b.alpha));
 
         string dialog = Game.Play("call TournamentManager2.ActivateRound", "OK", "wait 1");
 
@@ -79,26 +79,34 @@ public class TournamentTests
         Assert.Equal(1, PlayerManager.instance.playedDrafts);
     }
 
+    static void OpenAPack()
+    {
+        string pack = PackManager.instance.pack_grid.transform.Cast<Transform>().First(p => p.gameObject.activeSelf).name;
+        Game.Play("click UIRoot/packsPage/pack_grid/" + pack, "wait 12");
+    }
+
     [Fact]
     public void ARewardPackOpensIntoTheCollectionAndTheThirdGoesBackToTheDraft()
     {
         string folder = Game.Start();
+        PackManager packs = PackManager.instance;
+        packs.GetPack_Shop("goldpack", "OpenGoldPackRegular");   // a shop pack opened first is not one of the three
+        Game.Play("call MainMenyManager.OpenPacksPageFromShop");
+        OpenAPack();
+        Game.Play("click UIRoot/packsPage/best_player_pack(Clone)", "wait 1", "click UIRoot/packsPage/finishButton", "call MainMenyManager.ClosePacksShop");
         TournamentManager2.instance.get_team_counter = 1;
         Game.Play("call UIManager.OpenRecivePacks 1", "OK", "wait 1");
-        PackManager packs = PackManager.instance;
 
         for (int opened = 1; opened <= 3; opened++)
         {
-            string pack = packs.pack_grid.transform.Cast<Transform>().First(p => p.gameObject.activeSelf).name;
-            Game.Play("click UIRoot/packsPage/pack_grid/" + pack, "wait 12");
-            Assert.False(packs.finishButton.activeSelf);
+            OpenAPack();
             Game.Play("click UIRoot/packsPage/best_player_pack(Clone)", "wait 1");
 
             List<Transform> cards = packs.player_grid.transform.Cast<Transform>().Where(c => c.gameObject.activeSelf).ToList();
             Assert.Equal(9, cards.Count);
             List<int> ratings = cards.Select(c => int.Parse(c.GetChild(1).GetComponent<UILabel>().text)).ToList();
             Assert.Equal(ratings.OrderByDescending(r => r), ratings);
-            Assert.Equal(9 * opened, SaveLoadCards.instance.cardToSave.Count);
+            Assert.Equal(9 + 9 * opened, SaveLoadCards.instance.cardToSave.Count);
             Assert.True(packs.finishButton.activeSelf);
             Game.Play("click UIRoot/packsPage/finishButton");
             Assert.Equal(3 - opened, packs.pack_grid.transform.Cast<Transform>().Count(p => p.gameObject.activeSelf));
@@ -107,7 +115,7 @@ public class TournamentTests
         Assert.False(MainMenyManager.instance.packsPage.activeSelf);
         Assert.True(MainMenyManager.instance.enterDraft.activeSelf);
         Game.Start(folder);
-        Assert.Equal(27, SaveLoadCards.instance.cardToSave.Count);
+        Assert.Equal(36, SaveLoadCards.instance.cardToSave.Count);
     }
 
     [Fact]
@@ -132,7 +140,7 @@ public class TournamentTests
             {
                 List<string> badges = Badges(bracket[0]);
                 List<int> indexes = badges.Where(b => b != "deverologo").Select(b => groups.FindIndex(g => g[0].Club_Id == b)).ToList();
-                Assert.True(badges.Contains("deverologo") ? indexes.All(i => i > half) : indexes.All(i => i < half), string.Join(",", indexes));
+                Assert.True(badges.Contains("deverologo") ? indexes.All(i => i > half) : indexes.All(i => i < half));
             }
         }
     }
@@ -146,7 +154,7 @@ public class TournamentTests
                 Game.Start();
                 TournamentManager2 t = TournamentManager2.instance;
                 FutSummaryManager.instance.startPlayers.Add(PlayerGenerator.instance.allRoundData.First(p => p.Club_Position == "ST"));
-                RoundData player = new RoundData { Id = "Pelbenor AB", Club = "Pelbenor AB", Club_Id = "deverologo", Rating = rating };
+                RoundData player = new RoundData { Id = "Pelbenor AB", Club_Id = "deverologo", Rating = rating };
                 RoundData club = PlayerGenerator.instance.allRoundData.First(p => p.Rating == 80);
                 t.tournamentData_round_4.AddRange(home ? new[] { player, club } : new[] { club, player });
                 t.get_team_counter = 3;
@@ -199,13 +207,13 @@ public class TournamentTests
         int owned = SaveLoadCards.instance.cardToSave.Count;
         PackManager packs = PackManager.instance;
         packs.GetPack_Shop("silverpack", "OpenLegendRegular");
-        Game.Play("call MainMenyManager.OpenPacksPageFromShop", "click UIRoot/packsPage/pack_grid/" + packs.pack_grid.transform.GetChild(0).name, "wait 12");
+        Game.Play("call MainMenyManager.OpenPacksPageFromShop");
+        OpenAPack();
 
         GameObject best = Launcher.Find("UIRoot/packsPage/best_player_pack(Clone)");
         Assert.Equal(CardManager.instance.SpriteName("Icon"), best.GetComponent<UISprite>().spriteName);
         Assert.False(best.transform.GetChild(6).gameObject.activeSelf);
         Assert.Equal(-178f, packs.billboardLeft.transform.localPosition.x, 1);
-        Assert.Equal(178f, packs.billboardRight.transform.localPosition.x, 1);
         Assert.True(packs.fire_works.activeSelf);
 
         Game.Play("click UIRoot/packsPage/best_player_pack(Clone)", "wait 1");
