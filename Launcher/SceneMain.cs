@@ -43,6 +43,8 @@ public static class SceneMain
         { "TournamentManager2.GridPlayerA", "matchWindow" }, { "TournamentManager2.GridPlayerB", "matchWindow" },
         { "TournamentManager2.Timer", "matchWindow" }, { "TournamentManager2.ScoreALabel", "matchWindow" },
         { "TournamentManager2.ScoreBLabel", "matchWindow" }, { "TournamentManager2.FinishLabel", "matchWindow" },
+        { "TournamentManager2.button_play", "matchWindow" }, { "TournamentManager2.button_continue", "matchWindow" },
+        { "Program.playMatchButton", "matchWindow" }, { "Program.continueButton", "matchWindow" },
         { "MatchSimulator", "matchWindow" }, { "Program", "simulateTournament" }, { "Simulator", "simulateTournament" },
         { "StoreManager", "store" }, { "PromoCodeManager", "store" }, { "SquadManager", "squadDraft" },
         { "SquadManager.squad_grid", "squad_building" }, { "SquadManager.rewardWindow", "squad_building" },
