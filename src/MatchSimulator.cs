@@ -226,6 +226,7 @@ public class MatchSimulator : MonoBehaviour
 			{
 				MainMenyManager.instance.ExitSimulator();
 				PlayerManager.instance.gold += 15000;
+				PlayerManager.instance.Save();
 				UIManager.instance.UpdatePlayerHUD();
 			});
 		}

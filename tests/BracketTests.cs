@@ -129,6 +129,8 @@ public class BracketTests
         Assert.Equal(15000, PlayerManager.instance.gold);
         Assert.False(MainMenyManager.instance.simulateTournament.activeSelf);
         Assert.True(MainMenyManager.instance.enterDraft.activeSelf);
+        PlayerManager.instance.Load();
+        Assert.Equal(15000, PlayerManager.instance.gold);
     }
 
     [Fact]
