@@ -96,21 +96,7 @@ public class UIInput : MonoBehaviour
 
     [SerializeField] string mValue = "";
 
-    public List<EventDelegate> onChange = new List<EventDelegate>();
-
-    public string value
-    {
-        get { return mValue; }
-        set
-        {
-            if (mValue == (value ?? "")) return;
-            mValue = value ?? "";
-            UIInput previous = current;
-            current = this;
-            EventDelegate.Execute(onChange);
-            current = previous;
-        }
-    }
+    public string value { get { return mValue; } set { mValue = value ?? ""; } }
 }
 
 public class UIEventTrigger : MonoBehaviour
@@ -118,7 +104,6 @@ public class UIEventTrigger : MonoBehaviour
     public static UIEventTrigger current;
 
     public List<EventDelegate> onClick = new List<EventDelegate>();
-    public List<EventDelegate> onPress = new List<EventDelegate>();
     public List<EventDelegate> onRelease = new List<EventDelegate>();
 
     bool isColliderEnabled
@@ -132,7 +117,10 @@ public class UIEventTrigger : MonoBehaviour
 
     void OnClick() { Fire(onClick); }
 
-    void OnPress(bool pressed) { Fire(pressed ? onPress : onRelease); }
+    void OnPress(bool pressed)
+    {
+        if (!pressed) Fire(onRelease);
+    }
 
     void Fire(List<EventDelegate> list)
     {
@@ -169,8 +157,6 @@ public class EventDelegate
     }
 
     public Parameter[] parameters { get { return mParameters ?? (mParameters = new Parameter[0]); } }
-
-    public bool isValid { get { return target != null && Method != null; } }
 
     MethodInfo Method
     {
@@ -212,11 +198,6 @@ public class EventDelegate
         list.Clear();
         list.Add(del);
     }
-
-    public static void Add(List<EventDelegate> list, EventDelegate del)
-    {
-        list.Add(del);
-    }
 }
 
 public static class NGUITools
@@ -252,8 +233,6 @@ public abstract class UITweener : MonoBehaviour
     float mElapsed;
     bool mForward = true;
 
-    public float tweenFactor { get; private set; }
-
     protected abstract void OnUpdate(float factor);
 
     void Update()
@@ -263,8 +242,8 @@ public abstract class UITweener : MonoBehaviour
         float t = duration > 0f ? (mElapsed - delay) / duration : 1f;
         if (t >= 1f && style == Style.Loop) { mElapsed = delay; t = 1f; }
         else if (t >= 1f && style == Style.PingPong) { mElapsed = delay; mForward = !mForward; t = 1f; }
-        tweenFactor = Mathf.Clamp01(t);
-        float f = mForward ? tweenFactor : 1f - tweenFactor;
+        float factor = Mathf.Clamp01(t);
+        float f = mForward ? factor : 1f - factor;
         OnUpdate(style == Style.BounceIn ? Bounce(f) : f);
         if (t >= 1f && (style == Style.Once || style == Style.BounceIn)) enabled = false;
     }
@@ -287,12 +266,6 @@ public abstract class UITweener : MonoBehaviour
         mForward = forward;
         mElapsed = 0f;
         enabled = true;
-    }
-
-    public void ResetToBeginning()
-    {
-        mElapsed = 0f;
-        OnUpdate(mForward ? 0f : 1f);
     }
 
     /// <summary>Adds or reuses the tween on the object and starts it; a zero duration lands at once.</summary>

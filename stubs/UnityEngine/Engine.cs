@@ -210,7 +210,6 @@ namespace UnityEngine
         public static float deltaTime { get { return Engine.FrameTime; } }
         public static float smoothDeltaTime { get { return Engine.FrameTime; } }
         public static float realtimeSinceStartup { get { return time; } }
-        public static int frameCount { get { return Engine.frameCount; } }
     }
 }
 

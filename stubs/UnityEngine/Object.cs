@@ -218,7 +218,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() { return gameObjectValue.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return gameObjectValue.GetComponent(type); }
         public T GetComponentInChildren<T>() { return gameObjectValue.GetComponentInChildren<T>(); }
     }
 
@@ -260,9 +259,6 @@ namespace UnityEngine
             set { localPosition = parentValue == null ? value : value - parentValue.position; }
         }
 
-        public Quaternion rotation { get { return localRotation; } set { localRotation = value; } }
-        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-
         public Transform root { get { return parentValue == null ? this : parentValue.root; } }
         public int childCount { get { return children.Count; } }
 
@@ -283,8 +279,6 @@ namespace UnityEngine
             }
             return current;
         }
-
-        public void SetParent(Transform p) { parent = p; }
 
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
@@ -332,8 +326,6 @@ namespace UnityEngine
         {
             foreach (Coroutine c in Engine.routines) if (c.owner == this) c.done = true;
         }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class Collider : Component

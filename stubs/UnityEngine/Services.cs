@@ -18,7 +18,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine("[log] " + message); }
-        public static void LogWarning(object message) { Console.WriteLine("[warning] " + message); }
         public static void LogError(object message) { Console.WriteLine("[error] " + message); }
     }
 
@@ -85,8 +84,6 @@ namespace UnityEngine
             values[key] = value;
             File.WriteAllLines(FilePath, values.Select(p => p.Key + "=" + p.Value));
         }
-
-        public static void Save() { }
     }
 
     public static class JsonUtility
