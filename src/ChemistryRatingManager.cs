@@ -1,4 +1,5 @@
 using Kakera;
+using System.Linq;
 using UnityEngine;
 using Vexe.Runtime.Types;
 
@@ -43,13 +44,13 @@ public class ChemistryRatingManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Keeps a running average with integer division, e.g. ratings 80 and 75 give 155 / 2 = 77;
-    /// each call counts as one more card.
+    /// Averages the placed cards' ratings, each card once, with integer division, e.g. ratings
+    /// 80 and 75 give 155 / 2 = 77.
     /// </summary>
     public void SetRating(int rating)
     {
-        initializedCards++;
-        ratingTot = ratingTot + rating;
+        initializedCards = PlayerComparasion.instance.dataList.Count;
+        ratingTot = PlayerComparasion.instance.dataList.Sum(d => d.Rating);
         overAllRating = (ratingTot / initializedCards);
         // The finish button shows only when exactly 23 formation slots exist at runtime.
         if (Manager.instance.formationAtRunTime.Count == 23)

@@ -450,7 +450,7 @@ public class Manager : MonoBehaviour
                         }
                     }
 
-                    FutSummaryManager.instance.startPlayers.Add(data);
+                    FutSummaryManager.instance.startPlayers = PlayerComparasion.instance.dataList.FindAll(c => !c.Sub);
 
                 }
 

@@ -151,7 +151,7 @@ public class DraftTests
     {
         Game.Start();
         Game.Play("call MainMenyManager.EnterDraft", "wait 3", "call Manager.SetFormation 0");
-        RoundData keeper = Card("1", "GK"), sub = Card("2", "CB"), other = Card("3", "ST");
+        RoundData keeper = Card("1", "GK"), sub = Card("2", "CB", rating: 70), other = Card("3", "ST", rating: 90);
         Place("GK", keeper, false);
         Place("SUB1", sub, true);
         Place("SUB2", other, true);
@@ -167,6 +167,8 @@ public class DraftTests
         Assert.Equal(("GK", false), (sub.Computer_Position, sub.Sub));
         Assert.Equal("2", Placed("GK").transform.GetChild(0).GetComponent<UILabel>().text);
         Assert.Equal(2, ChemistryRatingManager.instance.overAllchemistry);
+        Assert.Equal("80", UIManager.instance.ratingLabel.text);
+        Assert.Equal(new[] { sub }, FutSummaryManager.instance.startPlayers);
 
         Game.Play("click " + PathOf(Placed("SUB1")), "click " + PathOf(Placed("SUB2")), "wait 1");
 
