@@ -136,7 +136,8 @@ public class SaveLoadManager : MonoBehaviour
 
 	public void Save()
 	{
-		
+		// A draft saved before is replaced: its earlier records (same teamID) are dropped first.
+		dataToSave.RemoveAll(d => PlayerComparasion.instance.dataList.Any(c => c.teamID == d.teamID));
 		for (int i = 0; i < PlayerComparasion.instance.dataList.Count; i++)
 		{
 			// Every record saved in one call gets the same timestamp. The "G" format follows the
@@ -145,7 +146,7 @@ public class SaveLoadManager : MonoBehaviour
 			dataToSave.Add(PlayerComparasion.instance.dataList[i]);
 		}
 
-		// dataToSave accumulates across saves, and the whole list is rewritten to the file each
+		// dataToSave holds every saved draft, and the whole list is rewritten to the file each
 		// time. Load then rebuilds the on-screen list from the file.
 		Serialize<RoundData>(dataToSave);
 

@@ -49,13 +49,15 @@ public class MyClubTests
         PlayerComparasion.instance.dataList = new List<RoundData>
         {
             new RoundData { teamID = "a", Rating = 80, Chemistry = 3 }, new RoundData { teamID = "a", Rating = 80, Chemistry = 5 },
-            new RoundData { teamID = "a", Rating = 71, Chemistry = 9, Sub = true },
         };
+        Game.Play("call OptionsManager.Save");
+        PlayerComparasion.instance.dataList.Add(new RoundData { teamID = "a", Rating = 71, Chemistry = 9, Sub = true });
         Game.Play("call OptionsManager.Save");
         PlayerComparasion.instance.dataList = new List<RoundData> { new RoundData { teamID = "b", Rating = 90, Chemistry = 1 } };
         Game.Play("call OptionsManager.Save");
 
         Assert.Equal(new[] { "85", "91" }, SaveLoadManager.instance.Draft_Grid.transform.Cast<Transform>().Select(e => e.GetChild(0).GetComponent<UILabel>().text));
+        Assert.Equal(4, SaveLoadManager.instance.dataToSave.Count);
     }
 
     /// <summary>A collection of the pool's first 30 cards, one of them twice, and one card of another league; then My Cards.</summary>
