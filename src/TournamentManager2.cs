@@ -299,8 +299,10 @@ public class TournamentManager2 : MonoBehaviour
     {
         // MatchTimer must start first. It sets ScoreA/ScoreB before its first yield, and
         // MatchScorer reads them straight away in the same frame to decide how many goals to show.
-        StartCoroutine(MatchTimer(get_team_counter));
-        StartCoroutine(MatchScorer(get_team_counter));
+        // Both get the round read before MatchTimer raises get_team_counter after a won final.
+        int round = get_team_counter;
+        StartCoroutine(MatchTimer(round));
+        StartCoroutine(MatchScorer(round));
         UIManager.instance.startMatchLabel.gameObject.SetActive(false);
 
     }

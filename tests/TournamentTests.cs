@@ -33,6 +33,11 @@ public class TournamentTests
             .Select(t => t.GetComponent<UIEventTrigger>().onClick[0].methodName).ToList();
     }
 
+    static List<string> Scorers(UIGrid grid)
+    {
+        return grid.transform.Cast<Transform>().Where(c => c.name.StartsWith("MatchPlayer")).Select(c => c.GetChild(0).GetComponent<UILabel>().text).ToList();
+    }
+
     [Fact]
     public void ATournamentRunsFromTheBracketsToTheRewardDialog()
     {
@@ -58,10 +63,12 @@ public class TournamentTests
             Assert.True(home ? t.ScoreA > t.ScoreB : t.ScoreB > t.ScoreA);
             Assert.Equal(t.ScoreA + "-" + t.ScoreB, t.ScoreALabel.text + "-" + t.ScoreBLabel.text);
             Assert.Equal(0.45f, (home ? t.PlayerB : t.PlayerA).color.a);
-            List<string> mine = (home ? t.GridPlayerA : t.GridPlayerB).transform.Cast<Transform>()
-                .Where(c => c.name.StartsWith("MatchPlayer")).Select(c => c.GetChild(0).GetComponent<UILabel>().text).ToList();
+            List<string> mine = Scorers(home ? t.GridPlayerA : t.GridPlayerB);
             Assert.Equal(home ? t.ScoreA : t.ScoreB, mine.Count);
             Assert.All(mine, name => Assert.Contains(name, scorers));
+            string opponent = (home ? t.PlayerB : t.PlayerA).spriteName;
+            List<string> club = PlayerGenerator.instance.allRoundData.Where(p => p.Club_Id == opponent).Select(p => HelperUnityEngine.instance.CorrectLastName(p)).ToList();
+            Assert.All(Scorers(home ? t.GridPlayerB : t.GridPlayerA), name => Assert.Contains(name, club));
             Assert.Equal(match == 4, t.button_continue.activeSelf);
             Game.Play("call UIManager.CloseMatchWindowd", "wait 1");
         }
