@@ -28,7 +28,8 @@ public class PackManager : MonoBehaviour
     List<GameObject> pack_objects = new List<GameObject>();
 
 
-    int victories;
+    // Set by the reward dialog's OK: the count the dialog was given, minus one.
+    public int victories;
     int pack_count;
 
     string p_name;
@@ -57,9 +58,8 @@ public class PackManager : MonoBehaviour
     IEnumerator GetPacks()
     {
         yield return new WaitForSeconds(.2f);
-        // Victories come from the tournament counter minus one, clamped to 1..4. A counter of 0
-        // gives -1, which matches no branch, so no packs are created.
-        victories = TournamentManager2.instance.get_team_counter - 1;
+        // Victories are clamped to 1..4. A count of 0 gives -1, which matches no branch, so no
+        // packs are created.
 
         if (victories == 0) victories = 1;
         else if (victories > 4) victories = 4;

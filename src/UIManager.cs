@@ -228,6 +228,7 @@ public class UIManager : MonoBehaviour
 
             }, () =>
             {
+            PackManager.instance.victories = victories - 1;
             MainMenyManager.instance.OpenPacksPage();
 
                 PlayerManager.instance.gold += rewardCoins;

@@ -115,7 +115,11 @@ public class BracketTests
             Assert.Equal(k == 3, p.continueButton.activeSelf);
         }
         Assert.Equal(4, ms.rewardCount);
-        Assert.Contains("awarded new packs and 16000 coins", Game.Play("call UIManager.ActivateRounds", "call UIManager.ActivateRounds", "OK"));
+        Assert.Contains("awarded new packs and 16000 coins", Game.Play("call UIManager.ActivateRounds", "OK", "wait 1"));
+        Transform[] packs = PackManager.instance.pack_grid.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).ToArray();
+        Assert.Equal(3, packs.Length);
+        Game.Play("click UIRoot/packsPage/pack_grid/" + packs[0].name, "wait 12", "click UIRoot/packsPage/best_player_pack(Clone)", "wait 1");
+        Assert.Equal(9, SaveLoadCards.instance.cardToSave.Count);
     }
 
     [Fact]
