@@ -291,7 +291,7 @@ public class SquadManager : MonoBehaviour
 	/// </summary>
 	public void BackWithActiveDataSet()
 	{
-		dataList.Add(activeData);
+		if (activeData != null) dataList.Add(activeData);
 		activeData = null;
 	}
 
@@ -409,6 +409,8 @@ public class SquadManager : MonoBehaviour
 						dataList.Add(data);
 						FilterManager.instance.data.Remove(data);
 					}
+					// A placed card ends a switch: back has nothing to restore.
+					activeData = null;
 					// The slot label holds the formation's position text. When it matches the
 					// card's own position, the card gets the +1 chemistry and the green label.
 					string text = formationList[i].transform.GetChild(0).transform.GetChild(0).GetComponent<UILabel>()

@@ -37,6 +37,10 @@ public class SquadBuildingTests
         Assert.Single(FilterManager.instance.data, c => c.Id == eleven[0].Id);
         Game.Play("call MainMenyManager.SquadDraftFromMyCards", "call SquadManager.BackWithActiveDataSet");
         Assert.Single(SquadManager.instance.dataList);
+        // Picking him again ends the switch; an empty slot opened and left adds nothing.
+        Game.Play("click UIRoot/squadDraft/4-4-2(Clone)/GK#1", "wait 1", "click UIRoot/myCards/playerGrid/" + eleven[0].Id, "wait 1",
+            "click UIRoot/squadDraft/4-4-2(Clone)/LB", "wait 1", "call MainMenyManager.SquadDraftFromMyCards", "call SquadManager.BackWithActiveDataSet");
+        Assert.Single(SquadManager.instance.dataList);
 
         List<string> lines = new List<string>();
         for (int i = 1; i < 11; i++)
