@@ -592,6 +592,7 @@ public class FilterManager : MonoBehaviour
     {
         page_index = 0;
         page_count = 1;
+        league = null;
 
         for (int i = 0; i < filter_base_list.Count; i++)
         {

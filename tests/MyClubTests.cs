@@ -138,5 +138,6 @@ public class MyClubTests
         Game.Play("call FilterManager.Reset", "wait 1");
         Assert.Equal(31, FilterManager.instance.data.Count);
         Assert.All(new[] { "League", "Club", "Club_Position" }, p => Assert.True(Filter(p).GetComponent<BoxCollider>().enabled));
+        Assert.Contains("[toast] Choose the league first", Game.Play("call FilterManager.OpenMainFilter", "click UIRoot/myCards/base_filter_grid/Club", "wait 1"));
     }
 }
