@@ -47,7 +47,7 @@ public class ChemistryRatingManager : MonoBehaviour
     /// Averages the placed cards' ratings, each card once, with integer division, e.g. ratings
     /// 80 and 75 give 155 / 2 = 77.
     /// </summary>
-    public void SetRating(int rating)
+    public void SetRating()
     {
         initializedCards = PlayerComparasion.instance.dataList.Count;
         ratingTot = PlayerComparasion.instance.dataList.Sum(d => d.Rating);

@@ -497,9 +497,9 @@ public class Manager : MonoBehaviour
         ResClone.GetComponent<UIPanel>().depth = 1;
         subClone.transform.parent.gameObject.SetActive(true);
         ResClone.transform.parent.gameObject.SetActive(true);
-        // The rating of the placed card is passed on. This runs even when no slot matched
-        // position.
-        ChemistryRatingManager.instance.SetRating(data.Rating);
+        // The team rating is worked out again from the placed cards. This runs even when no slot
+        // matched position.
+        ChemistryRatingManager.instance.SetRating();
     }
 
     public void SetModal(string position, bool subs,UISprite ui_sprite_deverocard)
