@@ -77,8 +77,9 @@ public class CardManager : MonoBehaviour
         if (strSource.Contains(strStart) && strSource.Contains(strEnd))
         {
             int Start = strSource.IndexOf(strStart, 0) + strStart.Length;
-            // If strEnd appears only before strStart, End is -1 and Substring throws.
+            // If strEnd appears only before strStart, End is -1 and the result is empty.
             int End = strSource.IndexOf(strEnd, Start);
+            if (End < 0) return "";
             return strSource.Substring(Start, End - Start);
         }
         return "";

@@ -79,8 +79,8 @@ public class FaceDownloader : MonoBehaviour
 
                     WWW www = new WWW(url + PlayerGenerator.instance.allRoundData[i].Id + ".png");
                     yield return www;
-                    // A failed request still gives a texture, which is then encoded and cached, so
-                    // later runs read it from disk.
+                    // A failed request still gives a texture, which is shown, but only a downloaded
+                    // face is cached, so a later run asks for a failed one again.
                     Texture2D texture = www.texture;
 
                     // Encode texture into PNG
@@ -88,7 +88,11 @@ public class FaceDownloader : MonoBehaviour
                     PlayerGenerator.instance.playerData[i].id = PlayerGenerator.instance.allRoundData[i].Id;
                     PlayerGenerator.instance.playerData[i].player_face = texture;
 
-                    File.WriteAllBytes(Path.Combine(Application.persistentDataPath, PlayerGenerator.instance.allRoundData[i].Id), bytes);
+                    if (string.IsNullOrEmpty(www.error))
+                    {
+                        File.WriteAllBytes(Path.Combine(Application.persistentDataPath, PlayerGenerator.instance.allRoundData[i].Id), bytes);
+                    }
+                    www.Dispose();
 
 
                 }

@@ -359,9 +359,11 @@ public class FutSummaryManager : MonoBehaviour
         {
             topPlayerList[j].SetActive(false);
             // Each card is moved out of the grid, so the next summary's grid starts with only its
-            // new cards. The cards are hidden here, not destroyed.
+            // new cards, and destroyed.
             topPlayerList[j].transform.parent = Manager.instance.UIRoot.transform;
+            Destroy(topPlayerList[j]);
         }
+        topPlayerList.Clear();
         UIManager.instance.backButton.SetActive(false);
         squadRatingFill.fillAmount = 0;
         forwardFill.fillAmount = 0;

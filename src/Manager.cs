@@ -481,12 +481,13 @@ public class Manager : MonoBehaviour
             }
         }
 
-        // The offered cards are moved out of the modal grid and hidden. Cards the player did not
-        // pick stay removed from playerData.
+        // The offered cards are moved out of the modal grid, hidden and destroyed. Cards the
+        // player did not pick stay removed from playerData.
         for (int i = 0; i < setModalPlayers.Count; i++)
         {
             setModalPlayers[i].transform.parent = UIRoot.transform;
             setModalPlayers[i].SetActive(false);
+            Destroy(setModalPlayers[i]);
         }
         setModalPlayers.Clear();
 
@@ -558,7 +559,7 @@ public class Manager : MonoBehaviour
             }
 
             // With an empty pool this gives 0 and the indexing below throws. The catch then skips
-            // the card and leaves an empty card object in the grid.
+            // the card and destroys its empty card object.
             int randomIndex = UnityEngine.Random.Range(0, availablePos.Length);
             try
             {
@@ -638,6 +639,7 @@ public class Manager : MonoBehaviour
             }
             catch
             {
+                Destroy(player);
                 continue;
             }
         }

@@ -270,8 +270,8 @@ public class SaveLoadManager : MonoBehaviour
 		listData = new List<RoundData>();
 		listData = data;
 
-		// Views left from a previously opened squad are hidden before new ones are built. On the
-		// first open activeFormation is null and this step is skipped.
+		// Views left from a previously opened squad are hidden and destroyed before new ones are
+		// built. On the first open activeFormation is null and this step is skipped.
 		if (activeFormation != null)
 		{
 			activeFormation.SetActive(false);
@@ -279,6 +279,11 @@ public class SaveLoadManager : MonoBehaviour
 			activeSub.SetActive(false);
 			activeRes.SetActive(false);
 			activeMap.SetActive(false);
+
+			Destroy(activeFormation);
+			Destroy(activeSub);
+			Destroy(activeRes);
+			Destroy(activeMap);
 
 			activeFormation = null;
 
@@ -714,8 +719,14 @@ public class SaveLoadManager : MonoBehaviour
 		List<T> list;
 
 		TextReader reader = new StreamReader(path);
-		list = (List<T>)deserializer.Deserialize(reader);
-		reader.Close();
+		try
+		{
+			list = (List<T>)deserializer.Deserialize(reader);
+		}
+		finally
+		{
+			reader.Close();
+		}
 
 		return list;
 	}

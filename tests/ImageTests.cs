@@ -45,10 +45,14 @@ public class ImageTests
     [Fact]
     public void UpdatingFacesFetchesAndCachesThenReadsTheCache()
     {
-        string folder = null;
+        // Offline first: the blank faces are shown but not cached, so the next start fetches them.
+        string folder = Game.Start();
+        Game.Play("wait 12");
+        Assert.False(FaceDownloader.instance.download_window.activeSelf);
+        Assert.DoesNotContain(PlayerGenerator.instance.allRoundData, c => File.Exists(Path.Combine(folder, c.Id)));
         WithCdn(() =>
         {
-            folder = Game.Start();
+            Game.Start(folder);
             Game.Play("wait 1");
             Assert.True(FaceDownloader.instance.download_window.activeSelf);
             Assert.StartsWith("Connecting to database. Updating players... ", FaceDownloader.instance.download_count_label.text);
