@@ -28,6 +28,10 @@ public class FilterManager : MonoBehaviour
 
     bool tween_items;
 
+    // Each page build takes the next number; a build that a newer one replaced stops at its next
+    // wait, so two builds never write the slots at once.
+    int page_build;
+
     void Start()
     {
         instance = this;
@@ -92,7 +96,7 @@ public class FilterManager : MonoBehaviour
         StartCoroutine(Set_Page(0, data));
 
         // Reset rebuilds data again from the saved cards, this time without squad members, and
-        // starts a second Set_Page.
+        // starts a second Set_Page, which replaces the first.
         Reset();
 
         UIManager.instance.playername_textInput.value = string.Empty;
@@ -143,11 +147,13 @@ public class FilterManager : MonoBehaviour
     /// </summary>
     IEnumerator Set_Page(int page_index, List<RoundData> data_list)
     {
+        int build = ++page_build;
         UIManager.instance.UpdatePageCount(data_list);
 
         // This short wait lets the caller's grid reset and button hiding apply before the slots
         // are rewritten.
         yield return new WaitForSeconds(0.1f);
+        if (build != page_build) yield break;
 
         // Every slot is hidden first, so slots left over from a fuller previous page don't stay
         // visible. Only the slots filled below are turned back on.
@@ -231,8 +237,10 @@ public class FilterManager : MonoBehaviour
             // The waits between image downloads spread the requests across frames instead of
             // starting twelve pairs at once.
             yield return new WaitForSeconds(0.03f);
+            if (build != page_build) yield break;
             StartCoroutine(SaveLoadCards.instance.dataObjects[i].transform.GetChild(3).GetComponent<DownloadImage>().coDownloadImage(page_data[i].Id));
             yield return new WaitForSeconds(0.03f);
+            if (build != page_build) yield break;
             StartCoroutine(SaveLoadCards.instance.dataObjects[i].transform.GetChild(5).GetComponent<DownloadClubImage>().coDownloadImage(page_data[i].Club_Id));
 
             SaveLoadCards.instance.dataObjects[i].transform.GetChild(4).GetComponent<UISprite>().spriteName = page_data[i].Nationality;
@@ -412,10 +420,17 @@ public class FilterManager : MonoBehaviour
         }
 
         yield return new WaitForSeconds(0.2f);
-        // Indexes the pool created by SetFilterObjects. There can be no more groups than pooled
-        // objects, at most 65 and fewer shortly after Start.
+        // Indexes the pool created by SetFilterObjects. A group past the end of the pool gets a
+        // new button, made as SetFilterObjects makes them.
         for (int i = 0; i < seperatedData.Count; i++)
         {
+            if (i >= in_filter_base_list.Count)
+            {
+                GameObject go = NGUITools.AddChild(in_filter_grid.gameObject, base_sprite);
+                go.transform.localScale = Vector3.one * 2;
+                NGUITools.SetActive(go, false);
+                in_filter_base_list.Add(go);
+            }
             if (property.Equals("Card_Type"))
             {
                 // Every button takes its name, sprite and filter value from the first card of its

@@ -63,8 +63,14 @@ public class PlayerManager : MonoBehaviour
         XmlSerializer s = new XmlSerializer(typeof(Player));
         string filePath = Application.persistentDataPath + "/player_stats.txt";
         TextReader reader = new StreamReader(filePath);
-        Player tList = (Player)s.Deserialize(reader);
-        reader.Close();
-        return tList;
+        try
+        {
+            Player tList = (Player)s.Deserialize(reader);
+            return tList;
+        }
+        finally
+        {
+            reader.Close();
+        }
     }
 }

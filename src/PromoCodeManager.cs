@@ -106,9 +106,15 @@ public class PromoCodeManager : MonoBehaviour
         XmlSerializer s = new XmlSerializer(typeof(List<T>));
         string filePath = Application.persistentDataPath + "/data_codes.txt";
         TextReader reader = new StreamReader(filePath);
-        List<T> tList = (List<T>)s.Deserialize(reader);
-        reader.Close();
-        return tList;
+        try
+        {
+            List<T> tList = (List<T>)s.Deserialize(reader);
+            return tList;
+        }
+        finally
+        {
+            reader.Close();
+        }
     }
 
     void SetCodes()

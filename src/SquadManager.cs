@@ -287,11 +287,19 @@ public class SquadManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Undoes the removal done in MyCardsSwitch when no replacement is picked.
+	/// Undoes the removal done in MyCardsSwitch when no replacement is picked. The card's object
+	/// moves to the end of squadList as its data moves to the end of dataList, so SetLine still
+	/// pairs squadList[i] with dataList[i].
 	/// </summary>
 	public void BackWithActiveDataSet()
 	{
-		if (activeData != null) dataList.Add(activeData);
+		if (activeData != null)
+		{
+			dataList.Add(activeData);
+			GameObject card = squadList.Find(s => s.name == activeData.Computer_Position);
+			squadList.Remove(card);
+			squadList.Add(card);
+		}
 		activeData = null;
 	}
 
@@ -432,6 +440,7 @@ public class SquadManager : MonoBehaviour
 							{
 								formationList[i].transform.GetChild(0).transform.GetChild(0).GetComponent<UILabel>()
 									.color = new Color(1f, 0.92f, 0.016f, 1f);
+								data.Chemistry = 3;
 								data.OutOfPosition = true;
 								data.TotalyOutOfPosition = false;
 								data.InPoisiton = false;
@@ -829,8 +838,14 @@ public class SquadManager : MonoBehaviour
 		XmlSerializer xmlSerializer = new XmlSerializer(typeof(List<T>));
 		string path = Application.persistentDataPath + "/data_squad_challenge.txt";
 		TextReader textReader = new StreamReader(path);
-		List<T> result = (List<T>)xmlSerializer.Deserialize(textReader);
-		textReader.Close();
-		return result;
+		try
+		{
+			List<T> result = (List<T>)xmlSerializer.Deserialize(textReader);
+			return result;
+		}
+		finally
+		{
+			textReader.Close();
+		}
 	}
 }

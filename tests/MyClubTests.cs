@@ -113,6 +113,12 @@ public class MyClubTests
         Game.Play("call FilterManager.Reset", "wait 1");
         Assert.Equal("QUALITY", Filter("Card_Type").transform.GetChild(1).GetComponent<UILabel>().text);
         Assert.Equal("1 / 3", UIManager.instance.page_count.text);
+
+        // More nations than the 65 pooled filter buttons: every nation still gets its button.
+        SaveLoadCards.instance.cardToSave.AddRange(Enumerable.Range(0, 70).Select(i => new RoundData { Id = "n" + i, Name = "A N" + i, Nationality = "N" + i, Rating = 1 }));
+        Game.Play("call FilterManager.Load_PlayerData", "wait 1", "call FilterManager.OpenMainFilter", "click UIRoot/myCards/base_filter_grid/Nationality", "wait 8");
+        Assert.Equal(FilterManager.instance.data.Select(r => r.Nationality).Distinct().Count(), Values.Length);
+        Assert.Contains("N69 1", Values);
     }
 
     [Fact]

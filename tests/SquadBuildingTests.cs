@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Xml.Serialization;
 using UnityEngine;
 using Xunit;
 
@@ -24,7 +26,7 @@ public class SquadBuildingTests
         Game.Start();
         Assert.Contains("[toast] You need to have atleast 11 players saved.", Game.Play("call MainMenyManager.OpenSquadBuilding", "click UIRoot/squad_building/squad_grid/STARTING XI"));
 
-        string folder = StartWithCards(PlayerGenerator.instance.allRoundData.Take(11));
+        string folder = StartWithCards(PlayerGenerator.instance.allRoundData.Take(12));
         RoundData[] eleven = SaveLoadCards.instance.cardToSave.ToArray();
         Game.Play("call MainMenyManager.OpenSquadBuilding", "click UIRoot/squad_building/squad_grid/STARTING XI", "wait 1",
             "click UIRoot/squadDraft/4-4-2(Clone)/GK", "wait 1", "click UIRoot/myCards/playerGrid/" + eleven[0].Id, "wait 1");
@@ -54,10 +56,21 @@ public class SquadBuildingTests
         Assert.Equal("goldpack", PackManager.instance.pack_grid.transform.GetChild(0).GetComponent<UISprite>().spriteName);
         Assert.False(Tile("STARTING XI").GetComponent<BoxCollider>().enabled);
 
+        // My Club's My Cards lists the collection less the squad's cards: the twelfth alone.
+        Game.Play("call MainMenyManager.MyClub", "call MainMenyManager.MyCards", "call FilterManager.Load_PlayerData", "wait 1");
+        Assert.Equal(new[] { eleven[11].Id }, SaveLoadCards.instance.dataObjects.Where(o => o.activeSelf).Select(o => o.name));
+
         Game.Start(folder);
         Assert.True(Tile("STARTING XI").transform.Find("finished").gameObject.activeSelf);
         Assert.False(Tile("STARTING XI").GetComponent<BoxCollider>().enabled);
         Assert.True(Tile("THE PUZZLER").GetComponent<BoxCollider>().enabled);
+
+        // A later challenge saved as finished too: after a restart both tiles are marked.
+        SquadManager.instance.challenges[4].Finished = true;
+        using (StreamWriter saved = new StreamWriter(Path.Combine(folder, "data_squad_challenge.txt")))
+            new XmlSerializer(typeof(List<Challenge>)).Serialize(saved, SquadManager.instance.challenges);
+        Game.Start(folder);
+        Assert.All(new[] { "STARTING XI", "HYBRID MASTER" }, n => Assert.False(Tile(n).GetComponent<BoxCollider>().enabled));
     }
 
     static Challenge Rules(int rating = 0, int chemistry = 0, int players = 11, int nationCap = 11, int leagueCap = 11, int nations = -1, int leagues = -1)
@@ -90,6 +103,18 @@ public class SquadBuildingTests
         string folder = StartWithCards(squad);
         squad = SaveLoadCards.instance.cardToSave.ToList();
         int rating = squad.Sum(r => r.Rating) / 11;
+
+        // A playmaker at central midfield (a possible position, yellow), linked to a countryman on
+        // the left, keeps the base chemistry 3.
+        RoundData winger = squad.First(r => r.Club_Position == "LM");
+        RoundData playmaker = pool.First(r => r.Nationality == winger.Nationality && r.League != winger.League && r.Club_Position == "CAM");
+        SquadManager.instance.LoadDraft(Rules());
+        SquadManager.instance.SetActivePosition("LM");
+        SquadManager.instance.SetPlayerSlot(winger);
+        SquadManager.instance.SetActivePosition("LCM");
+        SquadManager.instance.SetPlayerSlot(playmaker);
+        Assert.Equal(new Color(1f, 0.92f, 0.016f, 1f), SquadManager.instance.formationList.First(s => s.name == "LCM").transform.GetChild(0).GetChild(0).GetComponent<UILabel>().color);
+        Assert.Equal(3, playmaker.Chemistry);
 
         Assert.False(Submit(Rules(), squad.Take(10).ToList()));
         Assert.False(Submit(Rules(rating: rating + 1), squad));
