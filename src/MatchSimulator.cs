@@ -206,8 +206,8 @@ public class MatchSimulator : MonoBehaviour
 			if (PlayerA.GetComponent<PlayerClub>().playerFaceURL.Equals(string.Empty))
 			{
 				ScoreA = UnityEngine.Random.Range(2, 5);
-				// Here the opponent may score 0-2 rather than always 0.
-				ScoreB = UnityEngine.Random.Range(0, 3);
+				// Here the opponent may score 0-2 rather than always 0, but fewer than the user.
+				ScoreB = UnityEngine.Random.Range(0, Math.Min(3, ScoreA));
 			}
 			else if (PlayerB.GetComponent<PlayerClub>().playerFaceURL.Equals(string.Empty))
 			{
@@ -408,7 +408,9 @@ public class MatchSimulator : MonoBehaviour
 			}
 			// Each goal puts an empty object in the other grid, so both grids keep equal child
 			// counts and their rows line up.
-			GameObject tmpEmpty = UnityEngine.Object.Instantiate(new GameObject("New"), base.transform.position, Quaternion.identity);
+			GameObject template = new GameObject("New");
+			GameObject tmpEmpty = UnityEngine.Object.Instantiate(template, base.transform.position, Quaternion.identity);
+			UnityEngine.Object.Destroy(template);
 			tmpEmpty.transform.parent = GridPlayerB.transform;
 			GameObject tmp = UnityEngine.Object.Instantiate(Resources.Load("Players/MatchPlayerL"), base.transform.position, Quaternion.identity) as GameObject;
 			tmp.transform.parent = GridPlayerA.transform;
@@ -449,7 +451,9 @@ public class MatchSimulator : MonoBehaviour
 				{
 				}
 			}
-			GameObject tmpEmpty = UnityEngine.Object.Instantiate(new GameObject("nEw"), base.transform.position, Quaternion.identity);
+			GameObject template = new GameObject("nEw");
+			GameObject tmpEmpty = UnityEngine.Object.Instantiate(template, base.transform.position, Quaternion.identity);
+			UnityEngine.Object.Destroy(template);
 			tmpEmpty.transform.parent = GridPlayerA.transform;
 			GameObject tmp = UnityEngine.Object.Instantiate(Resources.Load("Players/MatchPlayerR"), base.transform.position, Quaternion.identity) as GameObject;
 			tmp.transform.parent = GridPlayerB.transform;

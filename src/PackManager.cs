@@ -788,9 +788,12 @@ public class PackManager : MonoBehaviour
         for (int i = 0; i < player_objects.Count; i++)
         {
             player_objects[i].gameObject.SetActive(false);
-            // Moved out of player_grid so the next pack's layout does not include hidden cards.
+            // Moved out of player_grid so the next pack's layout does not include hidden cards,
+            // and destroyed.
             player_objects[i].transform.parent = Manager.instance.UIRoot.transform;
+            Destroy(player_objects[i]);
         }
+        player_objects.Clear();
 
         for (int i = 0; i < pack_objects.Count; i++)
         {
@@ -807,7 +810,8 @@ public class PackManager : MonoBehaviour
         if (!p.arivedFromShop)
         {
             // pack_count counts the tournament packs opened. Tournament rewards always give
-            // exactly three packs, so the third opening returns to the draft.
+            // exactly three packs, so the third opening returns to the draft and starts the count
+            // again for the next reward.
             if (pack_count < 3)
             {
                 if (pack_count == 1)
@@ -830,6 +834,7 @@ public class PackManager : MonoBehaviour
             }
             else if (pack_count == 3)
             {
+                pack_count = 0;
                 MainMenyManager.instance.BackToDraftFromRecievePacks();
                 // The int range (1, 3) gives 1 or 2, used as the interstitial delay.
                 var rn = UnityEngine.Random.Range(1, 3);

@@ -34,6 +34,7 @@ public class PlayerClub : MonoBehaviour
         {
             txt.mainTexture = www.texture;
         }
+        www.Dispose();
     }
 
     /// <summary>

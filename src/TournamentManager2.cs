@@ -542,7 +542,7 @@ public class TournamentManager2 : MonoBehaviour
                 }
                 else if (tournamentData_round_4[0].Rating < tournamentData_round_4[1].Rating)
                 {
-                    if (tournamentData_round_4[0].Rating - tournamentData_round_4[1].Rating >= 4)
+                    if (tournamentData_round_4[1].Rating - tournamentData_round_4[0].Rating >= 4)
                     {
                         ScoreB = UnityEngine.Random.Range(4, 5);
                         ScoreA = UnityEngine.Random.Range(1, 2);
@@ -786,7 +786,9 @@ public class TournamentManager2 : MonoBehaviour
 
             // An empty object goes into the opposite grid so that both scorer grids gain one row
             // per goal and the rows stay aligned.
-            GameObject tmpEmpty = Instantiate(new GameObject("New"), transform.position, Quaternion.identity) as GameObject;
+            GameObject template = new GameObject("New");
+            GameObject tmpEmpty = Instantiate(template, transform.position, Quaternion.identity) as GameObject;
+            Destroy(template);
             tmpEmpty.transform.parent = GridPlayerB.transform;
             GameObject tmp = Instantiate(Resources.Load("Players/MatchPlayerL"), transform.position, Quaternion.identity) as GameObject;
             tmp.transform.parent = GridPlayerA.transform;
@@ -869,7 +871,9 @@ public class TournamentManager2 : MonoBehaviour
                 }
                 catch { }
             }
-            GameObject tmpEmpty = Instantiate(new GameObject("nEw"), transform.position, Quaternion.identity) as GameObject;
+            GameObject template = new GameObject("nEw");
+            GameObject tmpEmpty = Instantiate(template, transform.position, Quaternion.identity) as GameObject;
+            Destroy(template);
             tmpEmpty.transform.parent = GridPlayerA.transform;
             GameObject tmp = Instantiate(Resources.Load("Players/MatchPlayerR"), transform.position, Quaternion.identity) as GameObject;
             tmp.transform.parent = GridPlayerB.transform;

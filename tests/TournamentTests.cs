@@ -121,8 +121,17 @@ public class TournamentTests
 
         Assert.False(MainMenyManager.instance.packsPage.activeSelf);
         Assert.True(MainMenyManager.instance.enterDraft.activeSelf);
+
+        // A second reward in the same session also goes back to the draft after its third pack.
+        Game.Play("call UIManager.OpenRecivePacks 1", "OK", "wait 1");
+        for (int opened = 1; opened <= 3; opened++)
+        {
+            OpenAPack();
+            Game.Play("click UIRoot/packsPage/best_player_pack(Clone)", "wait 1", "click UIRoot/packsPage/finishButton");
+        }
+        Assert.False(MainMenyManager.instance.packsPage.activeSelf);
         Game.Start(folder);
-        Assert.Equal(36, SaveLoadCards.instance.cardToSave.Count);
+        Assert.Equal(63, SaveLoadCards.instance.cardToSave.Count);
     }
 
     [Fact]
