@@ -56,12 +56,12 @@ public class Manager : MonoBehaviour
     /// <summary>
     /// Holds the RoundData marked ReadyToSwitch. A swap runs only once exactly two are marked.
     /// </summary>
-    private List<RoundData> ItemToSwitchIndex = new List<RoundData>();
+    private List<RoundData> itemsToSwitch = new List<RoundData>();
     /// <summary>
     /// Holds the card objects clicked for a pending swap, in click order. A second click on the
     /// same card cancels the selection.
     /// </summary>
-    private List<GameObject> tmps = new List<GameObject>();
+    private List<GameObject> selectedCards = new List<GameObject>();
 
     /// <summary>
     /// Pool of candidate cards for the current team. Every card shown in the pick modal is removed
@@ -102,33 +102,33 @@ public class Manager : MonoBehaviour
     {
         for (int i = 0; i < 5; i++)
         {
-            GameObject player = Instantiate(Resources.Load("UI/Formation"), this.transform.localPosition, Quaternion.identity) as GameObject;
-            player.transform.parent = formationModalPrefab.transform.GetChild(2).transform;
+            GameObject formationCard = Instantiate(Resources.Load("UI/Formation"), this.transform.localPosition, Quaternion.identity) as GameObject;
+            formationCard.transform.parent = formationModalPrefab.transform.GetChild(2).transform;
             formationModalPrefab.transform.GetChild(2).GetComponent<UIGrid>().enabled = true;
-            player.transform.localScale = Vector3.one;
+            formationCard.transform.localScale = Vector3.one;
             // NumberGenerator(0, Length) yields an index in 0..Length-1 that none of the other
             // four cards uses. This needs at least five prefabs, or the loop inside
             // NumberGenerator never ends.
-            player.transform.GetChild(0).GetComponent<UILabel>().text = formationsPrefab[NumberGenerator(0, formationsPrefab.Length)].name;
-            player.name = player.transform.GetChild(0).GetComponent<UILabel>().text;
+            formationCard.transform.GetChild(0).GetComponent<UILabel>().text = formationsPrefab[NumberGenerator(0, formationsPrefab.Length)].name;
+            formationCard.name = formationCard.transform.GetChild(0).GetComponent<UILabel>().text;
 
             // A preview prefab must exist at Resources/FormationPeak/"<name> Peak" for every
             // formation prefab name. Otherwise Instantiate receives null.
-            GameObject formationPeak = Instantiate(Resources.Load("FormationPeak/" + player.name + " Peak"), this.transform.localPosition, Quaternion.identity) as GameObject;
-            formationPeak.transform.parent = player.transform.GetChild(1).transform;
+            GameObject formationPeak = Instantiate(Resources.Load("FormationPeak/" + formationCard.name + " Peak"), this.transform.localPosition, Quaternion.identity) as GameObject;
+            formationPeak.transform.parent = formationCard.transform.GetChild(1).transform;
             formationPeak.transform.localScale = new Vector3(0.2f, 0.14f, 0);
             formationPeak.transform.localPosition = new Vector3(0, 5, 0);
 
             // The index is taken back by name, so formation prefab names must be unique. It is
             // then bound as the click parameter of this card.
-            mapIndex = System.Array.FindIndex(formationsPrefab, w => w.name.Equals(player.name));
+            mapIndex = System.Array.FindIndex(formationsPrefab, w => w.name.Equals(formationCard.name));
 
             EventDelegate eDelegate = new EventDelegate(this, "SetFormation");
             eDelegate.parameters[0].value = mapIndex;
 
-            EventDelegate.Set(player.GetComponent<UIEventTrigger>().onClick, eDelegate);
+            EventDelegate.Set(formationCard.GetComponent<UIEventTrigger>().onClick, eDelegate);
 
-            setModalFormation.Add(player);
+            setModalFormation.Add(formationCard);
         }
 
         for (int i = 0; i < setModalFormation.Count; i++)
@@ -220,9 +220,8 @@ public class Manager : MonoBehaviour
     /// </summary>
     void LoadSub()
     {
-        Transform subMenu = sub_menu;
         GameObject subs = Instantiate(subGrid, new Vector3(0, 0f, 0), Quaternion.identity);
-        subs.transform.parent = subMenu;
+        subs.transform.parent = sub_menu;
         subs.transform.localScale = Vector3.one;
         subs.transform.localPosition = new Vector3(0, 0f, 0);
         subClone = subs;
@@ -242,9 +241,8 @@ public class Manager : MonoBehaviour
     /// </summary>
     void LoadRes()
     {
-        Transform resMenu = res_menu;
         GameObject res = Instantiate(resGrid, new Vector3(0, -0.12f, 0), Quaternion.identity);
-        res.transform.parent = resMenu;
+        res.transform.parent = res_menu;
         res.transform.localScale = Vector3.one;
         res.transform.localPosition = new Vector3(0, 19, 0);
         ResClone = res;
@@ -283,7 +281,7 @@ public class Manager : MonoBehaviour
     /// </summary>
     public void SetPlayerSlot(string position, string playerName, RoundData data, bool subs,UISprite ui_sprite_deverocard)
     {
-        Transform parent = transform;
+        Transform parent;
 
         // The slot name picks the parent: names containing "SUB" go under the substitute grid,
         // names containing "RES" under the reserve clone, and all others under the formation.
@@ -662,7 +660,7 @@ public class Manager : MonoBehaviour
     /// Every click on a placed card toggles switchOn and its fade. The first click marks a card, a
     /// second click on it unmarks it, and two distinct marks trigger the swap.
     /// </summary>
-    public void SwitchPosition(GameObject tmpSprite, RoundData dataIndex, string position)
+    public void SwitchPosition(GameObject card, RoundData data, string position)
     {
         switchOn = !switchOn;
 
@@ -670,9 +668,9 @@ public class Manager : MonoBehaviour
         {
             // On selection the card fades to 0.45 alpha with a bounce. On deselection it returns
             // to full alpha almost at once.
-            TweenAlpha tal = switchOn ?
-          TweenAlpha.Begin(tmpSprite.gameObject, 0.75f, 0.45f, 0) : TweenAlpha.Begin(tmpSprite.gameObject, 0.01f, 1, 0);
-            tal.style = switchOn ? UITweener.Style.BounceIn : UITweener.Style.Once;
+            TweenAlpha tween = switchOn ?
+          TweenAlpha.Begin(card.gameObject, 0.75f, 0.45f, 0) : TweenAlpha.Begin(card.gameObject, 0.01f, 1, 0);
+            tween.style = switchOn ? UITweener.Style.BounceIn : UITweener.Style.Once;
         }
         catch 
         {
@@ -680,17 +678,17 @@ public class Manager : MonoBehaviour
         }
 
         // Clicking the same card again cancels the whole selection and clears both lists.
-        if (tmps.Contains(tmpSprite))
+        if (selectedCards.Contains(card))
         {
-            dataIndex.ReadyToSwitch = false;
-            tmps.Clear();
-            ItemToSwitchIndex.Clear();
+            data.ReadyToSwitch = false;
+            selectedCards.Clear();
+            itemsToSwitch.Clear();
             return;
         }
         else
         {
-            tmps.Add(tmpSprite);
-            dataIndex.ReadyToSwitch = true;
+            selectedCards.Add(card);
+            data.ReadyToSwitch = true;
         }
 
         // The marked set is rebuilt from dataList, so any card whose ReadyToSwitch is true counts,
@@ -699,46 +697,46 @@ public class Manager : MonoBehaviour
         {
             if (item.ReadyToSwitch)
             {
-                ItemToSwitchIndex = PlayerComparasion.instance.dataList.FindAll(x => x.ReadyToSwitch == true);
+                itemsToSwitch = PlayerComparasion.instance.dataList.FindAll(x => x.ReadyToSwitch == true);
             }
             
         }        
 
-        if (ItemToSwitchIndex.Count == 2)
+        if (itemsToSwitch.Count == 2)
         {
             // Swapping two substitutes or reserves is refused. Both marks are cleared and only the
             // first card's fade is restored.
-            if (ItemToSwitchIndex[0].Sub && ItemToSwitchIndex[1].Sub)
+            if (itemsToSwitch[0].Sub && itemsToSwitch[1].Sub)
             {
-                ItemToSwitchIndex[0].ReadyToSwitch = false;
-                ItemToSwitchIndex[1].ReadyToSwitch = false;
+                itemsToSwitch[0].ReadyToSwitch = false;
+                itemsToSwitch[1].ReadyToSwitch = false;
 
-                tmps[0].GetComponent<TweenAlpha>().from = 0;
-                tmps[0].GetComponent<TweenAlpha>().to = 1;
-                tmps[0].GetComponent<TweenAlpha>().style = UITweener.Style.Once;
-                tmps[0].GetComponent<TweenAlpha>().enabled = true;
-                tmps[0].GetComponent<TweenAlpha>().Play();
+                selectedCards[0].GetComponent<TweenAlpha>().from = 0;
+                selectedCards[0].GetComponent<TweenAlpha>().to = 1;
+                selectedCards[0].GetComponent<TweenAlpha>().style = UITweener.Style.Once;
+                selectedCards[0].GetComponent<TweenAlpha>().enabled = true;
+                selectedCards[0].GetComponent<TweenAlpha>().Play();
 
-                tmps.Clear();
-                ItemToSwitchIndex.Clear();
+                selectedCards.Clear();
+                itemsToSwitch.Clear();
                 return;
             }
 
-            if (tmps.Count == 2)
+            if (selectedCards.Count == 2)
             {
-                foreach (var item in tmps)
+                foreach (var item in selectedCards)
                 {
                     // Both selected card objects are hidden. SetPlayerSlot in UpdatePlayers
                     // creates their replacements in the swapped slots.
                     item.SetActive(false);                    
                 }
-                tmps.Clear();
+                selectedCards.Clear();
             }
 
-            if (ItemToSwitchIndex.Count == 2)
+            if (itemsToSwitch.Count == 2)
             {
-                UpdatePlayers(ItemToSwitchIndex);
-                ItemToSwitchIndex.Clear();
+                UpdatePlayers(itemsToSwitch);
+                itemsToSwitch.Clear();
                 return;
             }
         }
@@ -750,8 +748,6 @@ public class Manager : MonoBehaviour
     /// </summary>
     private void UpdatePlayers(List<RoundData> swapList)
     {
-        List<RoundData> swapScore = new List<RoundData>();
-
         string position1 = swapList[0].Computer_Position;
         string position2 = swapList[1].Computer_Position;
 
@@ -784,7 +780,7 @@ public class Manager : MonoBehaviour
         SetPlayerSlot(position2, lastName2, roundData2, roundData2.Sub,_deverocard);
 
         // Taken after both placements, so the starters list reflects the swapped Sub flags.
-        swapScore = PlayerComparasion.instance.dataList.FindAll(c => c.Sub == false);
+        List<RoundData> swapScore = PlayerComparasion.instance.dataList.FindAll(c => c.Sub == false);
 
         roundData1.ReadyToSwitch = false;
         roundData2.ReadyToSwitch = false;
