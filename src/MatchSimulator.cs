@@ -53,9 +53,9 @@ public class MatchSimulator : MonoBehaviour
 
 	private int index;
 
-	private int ScoreAFinal;
+	private int finalOpponentId;
 
-	private int ScoreBFinal;
+	private int finalPlayerId;
 
 	private List<GameObject> goalMakersList = new List<GameObject>();
 
@@ -120,8 +120,8 @@ public class MatchSimulator : MonoBehaviour
 					Program.instance.continueButton.SetActive(true);
 					// Coin flip for the last match. The int overload of Random.Range excludes its
 					// max, so this returns 0 or 1.
-					int num = UnityEngine.Random.Range(0, 2);
-					if (num == 0)
+					int coinFlip = UnityEngine.Random.Range(0, 2);
+					if (coinFlip == 0)
 					{
 						// The winner scores 2-4; Range(0, 1) always returns 0, so the loser scores
 						// nothing.
@@ -151,8 +151,8 @@ public class MatchSimulator : MonoBehaviour
 				{
 					Program.instance.playMatchButton.SetActive(false);
 					Program.instance.continueButton.SetActive(true);
-					int num2 = UnityEngine.Random.Range(0, 2);
-					if (num2 == 0)
+					int coinFlip = UnityEngine.Random.Range(0, 2);
+					if (coinFlip == 0)
 					{
 						ScoreB = UnityEngine.Random.Range(2, 5);
 						ScoreA = UnityEngine.Random.Range(0, 1);
@@ -246,12 +246,11 @@ public class MatchSimulator : MonoBehaviour
 				if (PlayerAID.Equals(Program.instance.PlayerID))
 				{
 					PlayerA.mainTexture = Program.instance.circle;
-					GameObject[] clubListPlayer = Program.instance.clubListPlayer.ToArray();
-					foreach (GameObject gameObject in clubListPlayer)
+					foreach (GameObject clubObject in Program.instance.clubListPlayer.ToArray())
 					{
-						if (gameObject.name.Equals(PlayerBID.ToString()))
+						if (clubObject.name.Equals(PlayerBID.ToString()))
 						{
-							PlayerB.GetComponent<PlayerClub>().playerFaceURL = gameObject.GetComponent<PlayerClub>().playerFaceURL;
+							PlayerB.GetComponent<PlayerClub>().playerFaceURL = clubObject.GetComponent<PlayerClub>().playerFaceURL;
 							PlayerB.GetComponent<PlayerClub>().StartDownload();
 						}
 					}
@@ -259,12 +258,11 @@ public class MatchSimulator : MonoBehaviour
 				else if (PlayerBID.Equals(Program.instance.PlayerID))
 				{
 					PlayerB.mainTexture = Program.instance.circle;
-					GameObject[] clubListPlayer = Program.instance.clubListPlayer.ToArray();
-					foreach (GameObject gameObject2 in clubListPlayer)
+					foreach (GameObject clubObject in Program.instance.clubListPlayer.ToArray())
 					{
-						if (gameObject2.name.Equals(PlayerAID.ToString()))
+						if (clubObject.name.Equals(PlayerAID.ToString()))
 						{
-							PlayerA.GetComponent<PlayerClub>().playerFaceURL = gameObject2.GetComponent<PlayerClub>().playerFaceURL;
+							PlayerA.GetComponent<PlayerClub>().playerFaceURL = clubObject.GetComponent<PlayerClub>().playerFaceURL;
 							PlayerA.GetComponent<PlayerClub>().StartDownload();
 						}
 					}
@@ -309,21 +307,21 @@ public class MatchSimulator : MonoBehaviour
 			if (tr.name.Equals(Program.instance.PlayerID.ToString()) && tr.GetComponent<PlayerClub>().playerFaceURL.Equals(string.Empty))
 			{
 				instance.victories++;
-				ScoreBFinal = Program.instance.PlayerID;
+				finalPlayerId = Program.instance.PlayerID;
 			}
 			else
 			{
 				// int.Parse throws on a non-numeric child name, which ends the coroutine before
 				// the final is added.
-				ScoreAFinal = int.Parse(tr.name);
+				finalOpponentId = int.Parse(tr.name);
 			}
 		}
 		if (victories >= 4)
 		{
 			data.Add(new Match
 			{
-				PlayerA = ScoreBFinal,
-				PlayerB = ScoreAFinal
+				PlayerA = finalPlayerId,
+				PlayerB = finalOpponentId
 			});
 		}
 	}
@@ -391,16 +389,16 @@ public class MatchSimulator : MonoBehaviour
 		while (displayScoreA < ScoreA)
 		{
 			yield return new WaitForSeconds(UnityEngine.Random.Range(0.5f, 2f));
-			RoundData data = new RoundData();
+			RoundData scorer = new RoundData();
 			if (PlayerA.GetComponent<PlayerClub>().playerFaceURL.Equals(string.Empty))
 			{
-				data = FutSummaryManager.instance.startPlayers[UnityEngine.Random.Range(0, FutSummaryManager.instance.startPlayers.Count)];
+				scorer = FutSummaryManager.instance.startPlayers[UnityEngine.Random.Range(0, FutSummaryManager.instance.startPlayers.Count)];
 			}
 			else
 			{
 				try
 				{
-					data = ClubConverter.instance.dataComputer[UnityEngine.Random.Range(0, ClubConverter.instance.dataComputer.Length)];
+					scorer = ClubConverter.instance.dataComputer[UnityEngine.Random.Range(0, ClubConverter.instance.dataComputer.Length)];
 				}
 				catch
 				{
@@ -409,68 +407,68 @@ public class MatchSimulator : MonoBehaviour
 			// Each goal puts an empty object in the other grid, so both grids keep equal child
 			// counts and their rows line up.
 			GameObject template = new GameObject("New");
-			GameObject tmpEmpty = UnityEngine.Object.Instantiate(template, base.transform.position, Quaternion.identity);
+			GameObject placeholder = UnityEngine.Object.Instantiate(template, base.transform.position, Quaternion.identity);
 			UnityEngine.Object.Destroy(template);
-			tmpEmpty.transform.parent = GridPlayerB.transform;
-			GameObject tmp = UnityEngine.Object.Instantiate(Resources.Load("Players/MatchPlayerL"), base.transform.position, Quaternion.identity) as GameObject;
-			tmp.transform.parent = GridPlayerA.transform;
-			tmp.transform.localScale = Vector3.one;
+			placeholder.transform.parent = GridPlayerB.transform;
+			GameObject scorerCard = UnityEngine.Object.Instantiate(Resources.Load("Players/MatchPlayerL"), base.transform.position, Quaternion.identity) as GameObject;
+			scorerCard.transform.parent = GridPlayerA.transform;
+			scorerCard.transform.localScale = Vector3.one;
 			// Prefab children: 0 name, 1 rating, 2 position, 3 face, 4 nation flag, 5 club badge,
 			// 6 minute caption.
-			tmp.transform.GetChild(6).GetComponent<UILabel>().text = displayTime.ToString("f0") + "' " + HelperUnityEngine.instance.CorrectLastName(data);
-			tmp.GetComponent<UISprite>().spriteName = CardManager.instance.SpriteName(data.Card_Type);
-			tmp.transform.GetChild(0).GetComponent<UILabel>().text = HelperUnityEngine.instance.CorrectLastName(data);
-			tmp.transform.GetChild(1).GetComponent<UILabel>().text = string.Empty + data.Rating;
-			tmp.transform.GetChild(2).GetComponent<UILabel>().text = HelperUnityEngine.instance.CorrectPosition(data.Club_Position);
-			StartCoroutine(tmp.transform.GetChild(3).GetComponent<DownloadImage>().coDownloadImage(data.Id));
-			StartCoroutine(tmp.transform.GetChild(5).GetComponent<DownloadClubImage>().coDownloadImage(data.Club_Id));
-			tmp.transform.GetChild(4).GetComponent<UISprite>().spriteName = data.Nationality;
+			scorerCard.transform.GetChild(6).GetComponent<UILabel>().text = displayTime.ToString("f0") + "' " + HelperUnityEngine.instance.CorrectLastName(scorer);
+			scorerCard.GetComponent<UISprite>().spriteName = CardManager.instance.SpriteName(scorer.Card_Type);
+			scorerCard.transform.GetChild(0).GetComponent<UILabel>().text = HelperUnityEngine.instance.CorrectLastName(scorer);
+			scorerCard.transform.GetChild(1).GetComponent<UILabel>().text = string.Empty + scorer.Rating;
+			scorerCard.transform.GetChild(2).GetComponent<UILabel>().text = HelperUnityEngine.instance.CorrectPosition(scorer.Club_Position);
+			StartCoroutine(scorerCard.transform.GetChild(3).GetComponent<DownloadImage>().coDownloadImage(scorer.Id));
+			StartCoroutine(scorerCard.transform.GetChild(5).GetComponent<DownloadClubImage>().coDownloadImage(scorer.Club_Id));
+			scorerCard.transform.GetChild(4).GetComponent<UISprite>().spriteName = scorer.Nationality;
 			GridPlayerB.enabled = true;
 			GridPlayerA.enabled = true;
 			displayScoreA++;
 			// Both objects are tracked so GetMatch can hide them before the next match.
-			goalMakersList.Add(tmp);
-			goalMakersList.Add(tmpEmpty);
+			goalMakersList.Add(scorerCard);
+			goalMakersList.Add(placeholder);
 			UpdateScore();
 		}
 		while (displayScoreB < ScoreB)
 		{
 			yield return new WaitForSeconds(UnityEngine.Random.Range(0.3f, 1.5f));
-			RoundData data = new RoundData();
+			RoundData scorer = new RoundData();
 			if (PlayerB.GetComponent<PlayerClub>().playerFaceURL.Equals(string.Empty))
 			{
-				data = FutSummaryManager.instance.startPlayers[UnityEngine.Random.Range(0, FutSummaryManager.instance.startPlayers.Count)];
+				scorer = FutSummaryManager.instance.startPlayers[UnityEngine.Random.Range(0, FutSummaryManager.instance.startPlayers.Count)];
 			}
 			else
 			{
 				try
 				{
-					data = ClubConverter.instance.dataComputer[UnityEngine.Random.Range(0, ClubConverter.instance.dataComputer.Length)];
+					scorer = ClubConverter.instance.dataComputer[UnityEngine.Random.Range(0, ClubConverter.instance.dataComputer.Length)];
 				}
 				catch
 				{
 				}
 			}
 			GameObject template = new GameObject("nEw");
-			GameObject tmpEmpty = UnityEngine.Object.Instantiate(template, base.transform.position, Quaternion.identity);
+			GameObject placeholder = UnityEngine.Object.Instantiate(template, base.transform.position, Quaternion.identity);
 			UnityEngine.Object.Destroy(template);
-			tmpEmpty.transform.parent = GridPlayerA.transform;
-			GameObject tmp = UnityEngine.Object.Instantiate(Resources.Load("Players/MatchPlayerR"), base.transform.position, Quaternion.identity) as GameObject;
-			tmp.transform.parent = GridPlayerB.transform;
-			tmp.transform.localScale = Vector3.one;
-			tmp.transform.GetChild(6).GetComponent<UILabel>().text = HelperUnityEngine.instance.CorrectLastName(data) + " " + displayTime.ToString("f0") + "'";
-			tmp.GetComponent<UISprite>().spriteName = CardManager.instance.SpriteName(data.Card_Type);
-			tmp.transform.GetChild(0).GetComponent<UILabel>().text = HelperUnityEngine.instance.CorrectLastName(data);
-			tmp.transform.GetChild(1).GetComponent<UILabel>().text = string.Empty + data.Rating;
-			tmp.transform.GetChild(2).GetComponent<UILabel>().text = HelperUnityEngine.instance.CorrectPosition(data.Club_Position);
-			StartCoroutine(tmp.transform.GetChild(3).GetComponent<DownloadImage>().coDownloadImage(data.Id));
-			StartCoroutine(tmp.transform.GetChild(5).GetComponent<DownloadClubImage>().coDownloadImage(data.Club_Id));
-			tmp.transform.GetChild(4).GetComponent<UISprite>().spriteName = data.Nationality;
+			placeholder.transform.parent = GridPlayerA.transform;
+			GameObject scorerCard = UnityEngine.Object.Instantiate(Resources.Load("Players/MatchPlayerR"), base.transform.position, Quaternion.identity) as GameObject;
+			scorerCard.transform.parent = GridPlayerB.transform;
+			scorerCard.transform.localScale = Vector3.one;
+			scorerCard.transform.GetChild(6).GetComponent<UILabel>().text = HelperUnityEngine.instance.CorrectLastName(scorer) + " " + displayTime.ToString("f0") + "'";
+			scorerCard.GetComponent<UISprite>().spriteName = CardManager.instance.SpriteName(scorer.Card_Type);
+			scorerCard.transform.GetChild(0).GetComponent<UILabel>().text = HelperUnityEngine.instance.CorrectLastName(scorer);
+			scorerCard.transform.GetChild(1).GetComponent<UILabel>().text = string.Empty + scorer.Rating;
+			scorerCard.transform.GetChild(2).GetComponent<UILabel>().text = HelperUnityEngine.instance.CorrectPosition(scorer.Club_Position);
+			StartCoroutine(scorerCard.transform.GetChild(3).GetComponent<DownloadImage>().coDownloadImage(scorer.Id));
+			StartCoroutine(scorerCard.transform.GetChild(5).GetComponent<DownloadClubImage>().coDownloadImage(scorer.Club_Id));
+			scorerCard.transform.GetChild(4).GetComponent<UISprite>().spriteName = scorer.Nationality;
 			GridPlayerB.enabled = true;
 			GridPlayerA.enabled = true;
 			displayScoreB++;
-			goalMakersList.Add(tmp);
-			goalMakersList.Add(tmpEmpty);
+			goalMakersList.Add(scorerCard);
+			goalMakersList.Add(placeholder);
 			UpdateScore();
 		}
 	}

@@ -448,7 +448,7 @@ public class Program : MonoBehaviour
     {
         // Chosen once for the whole bracket: 1 or 2 decides which side of each new match the
         // mirrored seed takes.
-        int index = UnityEngine.Random.Range(1, 3);
+        int mirrorSide = UnityEngine.Random.Range(1, 3);
 
         // For 8 players this gives 3 rounds. The count is truncated, so only powers of two fill a
         // full bracket.
@@ -458,9 +458,9 @@ public class Program : MonoBehaviour
         {
             Round round = new Round();
             round.round = i;
-            var currentRound = i > 0 ? rounds[i - 1] : null;
+            var previousRound = i > 0 ? rounds[i - 1] : null;
             //first round
-            if (currentRound == null)
+            if (previousRound == null)
             {
                 round.Matches = new[]
                 {
@@ -471,24 +471,24 @@ public class Program : MonoBehaviour
             //other rounds
             else
             {
-                var newMatches = new Match[currentRound.Matches.Length * 2];
+                var newMatches = new Match[previousRound.Matches.Length * 2];
                 // Each seed is mirrored around the middle of the new range. For the second round,
                 // the middle is (2*2+1)/2 = 2.5, so 1 pairs with 4 and 2 pairs with 3. For the
                 // third round, the middle is 4.5, so x pairs with 9 - x.
                 float middleNumber = (newMatches.Length * 2 + 1) / 2f;
                 int index1 = 0;
-                foreach (var m in currentRound.Matches)
+                foreach (var m in previousRound.Matches)
                 {
                     newMatches[index1] = new Match
                     {
-                        PlayerA = index == 1 ? (int)(middleNumber + Math.Abs(m.PlayerA - middleNumber)) : m.PlayerA,
-                        PlayerB = index == 1 ? m.PlayerA : (int)(middleNumber + Math.Abs(m.PlayerA - middleNumber))
+                        PlayerA = mirrorSide == 1 ? (int)(middleNumber + Math.Abs(m.PlayerA - middleNumber)) : m.PlayerA,
+                        PlayerB = mirrorSide == 1 ? m.PlayerA : (int)(middleNumber + Math.Abs(m.PlayerA - middleNumber))
                     };
                     index1++;
                     newMatches[index1] = new Match
                     {
-                        PlayerA = index == 2 ? m.PlayerB : (int)(middleNumber + Math.Abs(m.PlayerB - middleNumber)),
-                        PlayerB = index == 2 ? (int)(middleNumber + Math.Abs(m.PlayerB - middleNumber)) : m.PlayerB
+                        PlayerA = mirrorSide == 2 ? m.PlayerB : (int)(middleNumber + Math.Abs(m.PlayerB - middleNumber)),
+                        PlayerB = mirrorSide == 2 ? (int)(middleNumber + Math.Abs(m.PlayerB - middleNumber)) : m.PlayerB
                     };
                     index1++;
 
@@ -520,11 +520,11 @@ public class Program : MonoBehaviour
 
                 // A club can have several entries, and all of them are removed so the club cannot
                 // be drawn again.
-                RoundData[] allMatches = Array.FindAll(data.ToArray(), c => c.Club_Id.Equals(team_data.Club_Id));
+                RoundData[] clubEntries = Array.FindAll(data.ToArray(), c => c.Club_Id.Equals(team_data.Club_Id));
 
-                foreach (var match in allMatches)
+                foreach (var entry in clubEntries)
                 {
-                    data.Remove(match);
+                    data.Remove(entry);
                 }
             }
         }

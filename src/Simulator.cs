@@ -45,8 +45,7 @@ public class Simulator : MonoBehaviour
 		rounds = Generate(8);
 		foreach (var round in rounds)
 		{
-			var matches = round.Matches;
-			foreach (var round1Match in matches)
+			foreach (var round1Match in round.Matches)
 			{
 
 				if (round.round == 2)
@@ -94,8 +93,7 @@ public class Simulator : MonoBehaviour
 		rounds = Generate(8);
 		foreach (var round in rounds)
 		{
-			var matches = round.Matches;
-			foreach (var round1Match in matches)
+			foreach (var round1Match in round.Matches)
 			{
 
 				if (round.round == 2)
@@ -144,8 +142,7 @@ public class Simulator : MonoBehaviour
 		int count = 0;
 		foreach (var round in rounds)
 		{
-			var matches = round.Matches;
-			foreach (var round2Match in matches)
+			foreach (var round2Match in round.Matches)
 			{
 				// round 1 holds the two semi-final matches, seeds (1,4) and (2,3). count sends the
 				// first match to grid 4 and the second to grid 5.
@@ -226,8 +223,7 @@ public class Simulator : MonoBehaviour
 		int count = 0;
 		foreach (var round in rounds)
 		{
-			var matches = round.Matches;
-			foreach (var round2Match in matches)
+			foreach (var round2Match in round.Matches)
 			{
 				if (round.round == 1 && counterTop == 1)
 				{

@@ -60,8 +60,8 @@ public class TournamentManager2 : MonoBehaviour
 
     /// <summary>
     /// This builds both brackets up front, so every result is decided before any match is shown.
-    /// The player's club is placed in exactly one bracket. If aNumb is 0 it goes in the top
-    /// bracket, otherwise the bottom, at seed pRandom (1 to 8, because the upper bound is
+    /// The player's club is placed in exactly one bracket. If playerBracket is 0 it goes in the top
+    /// bracket, otherwise the bottom, at seed playerSeed (1 to 8, because the upper bound is
     /// exclusive).
     /// </summary>
     public void SetTournament()
@@ -71,9 +71,9 @@ public class TournamentManager2 : MonoBehaviour
         int teamCount = 8;
         int round = 1;
         int round2 = 1;
-        int aNumb = UnityEngine.Random.Range(0, 2);
-        int pRandom = UnityEngine.Random.Range(1, 9);
-        List<Team> winners = CreateTeams(teamCount, aNumb == 0 ? 0 : pRandom);
+        int playerBracket = UnityEngine.Random.Range(0, 2);
+        int playerSeed = UnityEngine.Random.Range(1, 9);
+        List<Team> winners = CreateTeams(teamCount, playerBracket == 0 ? 0 : playerSeed);
         // Each pass halves the field (8, then 4, then 2, then 1), giving three bracket columns.
         while (winners.Count > 1)
         {
@@ -83,7 +83,7 @@ public class TournamentManager2 : MonoBehaviour
             winners = PlayRound(matchups);
             //Generera och spela varje match
         }
-        List<Team> winners2 = CreateTeams(teamCount, aNumb == 0 ? pRandom : 0);
+        List<Team> winners2 = CreateTeams(teamCount, playerBracket == 0 ? playerSeed : 0);
         while (winners2.Count > 1)
         {
             //Generera matchlistor rundor
@@ -128,53 +128,51 @@ public class TournamentManager2 : MonoBehaviour
     }
 
     /// <summary>
-    /// This builds totalTeams teams with seeds 1 to totalTeams. The seed equal to Player_Id gets
+    /// This builds totalTeams teams with seeds 1 to totalTeams. The seed equal to playerSeed gets
     /// the player's club, built from the current overall rating. Every other seed gets the first
     /// entry of a club group drawn by PickNumber. Only the first 700 records are read.
     /// </summary>
-    static List<Team> CreateTeams(int totalTeams, int Player_Id = 0)
+    static List<Team> CreateTeams(int totalTeams, int playerSeed = 0)
     {
-        List<List<RoundData>> seperatedData = new List<List<RoundData>>();
-        List<RoundData> random_of_data = PlayerGenerator.instance.allRoundData.Take(700).ToList();
-        seperatedData = Separat(random_of_data);
-        randomNumbers_bottom.Clear();
+        List<List<RoundData>> seperatedData = Separat(PlayerGenerator.instance.allRoundData.Take(700).ToList());
+        eligibleGroups.Clear();
         System.Random rnd = new System.Random();
 
-        // Player_Id 0 makes the first half of the club groups eligible, and any other value makes
+        // playerSeed 0 makes the first half of the club groups eligible, and any other value makes
         // the groups strictly after the midpoint eligible. The two brackets therefore draw from
         // separate halves. Each eligible group is shuffled, so its [0] is a random player.
         for (int i = 0; i < seperatedData.Count; i++)
         {
-            if (Player_Id == 0)
+            if (playerSeed == 0)
             {
                 // Example: with 9 groups, 9 - 4 = 5, so indices 0 to 4 are used here. In the other
                 // bracket indices 6 to 8 are used.
                 if (i < seperatedData.Count - (seperatedData.Count / 2))
                 {
-                    randomNumbers_bottom.Add(i);
+                    eligibleGroups.Add(i);
                     seperatedData[i] = seperatedData[i]
                     .OrderBy<RoundData, int>(c => rnd.Next()).ToList();
                 }
             }
             else
             {
-                if (Player_Id > 0 && i > (seperatedData.Count - (seperatedData.Count / 2)))
+                if (playerSeed > 0 && i > (seperatedData.Count - (seperatedData.Count / 2)))
                 {
-                    randomNumbers_bottom.Add(i);
+                    eligibleGroups.Add(i);
                     seperatedData[i] = seperatedData[i]
                     .OrderBy<RoundData, int>(c => rnd.Next()).ToList();
 
                 }
             }
         }
-        RoundData p_data = new RoundData();
-        p_data.Rating = ChemistryRatingManager.instance.overAllRating;
-        p_data.Club = "Pelbenor AB";
-        p_data.Club_Id = "deverologo";
-        p_data.Id = "Pelbenor AB";
+        RoundData player_data = new RoundData();
+        player_data.Rating = ChemistryRatingManager.instance.overAllRating;
+        player_data.Club = "Pelbenor AB";
+        player_data.Club_Id = "deverologo";
+        player_data.Id = "Pelbenor AB";
         // PickNumber removes the index it returns, so no club group is used twice. When the pool
         // is empty it returns -1, so there must be at least 8 eligible groups.
-        return Enumerable.Range(1, totalTeams).Select(x => new Team("Team " + x, x, Player_Id == x ? p_data : seperatedData[PickNumber()][0])).ToList();
+        return Enumerable.Range(1, totalTeams).Select(x => new Team("Team " + x, x, playerSeed == x ? player_data : seperatedData[PickNumber()][0])).ToList();
     }
 
 
@@ -225,10 +223,10 @@ public class TournamentManager2 : MonoBehaviour
         {
             // If the player's club is not in the final, a random one-sided score is shown instead.
             // Index 0 puts the larger score on the right.
-            int final_team = UnityEngine.Random.Range(0, 3);
+            int score_order = UnityEngine.Random.Range(0, 3);
             if (tournamentData_round_4.Count == 0)
             {
-                if (final_team == 0)
+                if (score_order == 0)
                 {
                     final_text.text = UnityEngine.Random.Range(0, 2) + " - " + UnityEngine.Random.Range(3, 5);
                 }
@@ -246,12 +244,12 @@ public class TournamentManager2 : MonoBehaviour
         {
             // Packs awarded equal the number of matches played, including the extra count for the
             // final, capped at 5.
-            int num = get_team_counter;
-            if (num > 5)
+            int pack_count = get_team_counter;
+            if (pack_count > 5)
             {
-                num = 5;
+                pack_count = 5;
             }
-            UIManager.instance.OpenRecivePacks(num);
+            UIManager.instance.OpenRecivePacks(pack_count);
         }
 
     }
@@ -787,69 +785,69 @@ public class TournamentManager2 : MonoBehaviour
             // An empty object goes into the opposite grid so that both scorer grids gain one row
             // per goal and the rows stay aligned.
             GameObject template = new GameObject("New");
-            GameObject tmpEmpty = Instantiate(template, transform.position, Quaternion.identity) as GameObject;
+            GameObject placeholder = Instantiate(template, transform.position, Quaternion.identity);
             Destroy(template);
-            tmpEmpty.transform.parent = GridPlayerB.transform;
-            GameObject tmp = Instantiate(Resources.Load("Players/MatchPlayerL"), transform.position, Quaternion.identity) as GameObject;
-            tmp.transform.parent = GridPlayerA.transform;
-            tmp.transform.localScale = Vector3.one;
-            tmp.transform.GetChild(6).GetComponent<UILabel>().text = displayTime.ToString("f0") + "' " + HelperUnityEngine.instance.CorrectLastName(data);
-            tmp.GetComponent<UISprite>().spriteName = CardManager.instance.SpriteName(data.Card_Type);
-            tmp.transform.GetChild(0).GetComponent<UILabel>().text = HelperUnityEngine.instance.CorrectLastName(data);
-            tmp.transform.GetChild(1).GetComponent<UILabel>().text = "" + data.Rating;
-            tmp.transform.GetChild(2).GetComponent<UILabel>().text = HelperUnityEngine.instance.CorrectPosition(data.Club_Position);
+            placeholder.transform.parent = GridPlayerB.transform;
+            GameObject scorerCard = Instantiate(Resources.Load("Players/MatchPlayerL"), transform.position, Quaternion.identity) as GameObject;
+            scorerCard.transform.parent = GridPlayerA.transform;
+            scorerCard.transform.localScale = Vector3.one;
+            scorerCard.transform.GetChild(6).GetComponent<UILabel>().text = displayTime.ToString("f0") + "' " + HelperUnityEngine.instance.CorrectLastName(data);
+            scorerCard.GetComponent<UISprite>().spriteName = CardManager.instance.SpriteName(data.Card_Type);
+            scorerCard.transform.GetChild(0).GetComponent<UILabel>().text = HelperUnityEngine.instance.CorrectLastName(data);
+            scorerCard.transform.GetChild(1).GetComponent<UILabel>().text = "" + data.Rating;
+            scorerCard.transform.GetChild(2).GetComponent<UILabel>().text = HelperUnityEngine.instance.CorrectPosition(data.Club_Position);
             if (data.Card_Type == "Gold Inform" || data.Card_Type == "OTW")
             {
-                tmp.transform.GetChild(0).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("f2df93");
+                scorerCard.transform.GetChild(0).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("f2df93");
             }
             else if (data.Card_Type == "Hero")
             {
-                tmp.transform.GetChild(0).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("8a7caf");
+                scorerCard.transform.GetChild(0).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("8a7caf");
             }
             else if (data.Card_Type == "SBC")
             {
-                tmp.transform.GetChild(0).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("d7e9f3");
+                scorerCard.transform.GetChild(0).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("d7e9f3");
             }
             else if (data.Card_Type == "Scream")
             {
-                tmp.transform.GetChild(0).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("000000");
+                scorerCard.transform.GetChild(0).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("000000");
             }
             else
             {
-                tmp.transform.GetChild(0).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("434343");
+                scorerCard.transform.GetChild(0).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("434343");
             }
 
             if (data.Card_Type == "OTW")
             {
-                tmp.transform.GetChild(1).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("f2df93");
-                tmp.transform.GetChild(2).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("f2df93");
+                scorerCard.transform.GetChild(1).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("f2df93");
+                scorerCard.transform.GetChild(2).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("f2df93");
             }
             else if (data.Card_Type == "SBC")
             {
-                tmp.transform.GetChild(1).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("d7e9f3");
-                tmp.transform.GetChild(2).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("d7e9f3");
+                scorerCard.transform.GetChild(1).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("d7e9f3");
+                scorerCard.transform.GetChild(2).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("d7e9f3");
             }
             else if (data.Card_Type == "Scream")
             {
-                tmp.transform.GetChild(1).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("fd6f25");
-                tmp.transform.GetChild(2).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("fd6f25");
+                scorerCard.transform.GetChild(1).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("fd6f25");
+                scorerCard.transform.GetChild(2).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("fd6f25");
             }
             else
             {
-                tmp.transform.GetChild(1).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("434343");
-                tmp.transform.GetChild(2).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("434343");
+                scorerCard.transform.GetChild(1).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("434343");
+                scorerCard.transform.GetChild(2).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("434343");
             }
 
-            StartCoroutine(tmp.transform.GetChild(3).GetComponent<DownloadImage>().coDownloadImage(data.Id));
-            StartCoroutine(tmp.transform.GetChild(5).GetComponent<DownloadClubImage>().coDownloadImage(data.Club_Id));
-            tmp.transform.GetChild(4).GetComponent<UISprite>().spriteName = data.Nationality;
+            StartCoroutine(scorerCard.transform.GetChild(3).GetComponent<DownloadImage>().coDownloadImage(data.Id));
+            StartCoroutine(scorerCard.transform.GetChild(5).GetComponent<DownloadClubImage>().coDownloadImage(data.Club_Id));
+            scorerCard.transform.GetChild(4).GetComponent<UISprite>().spriteName = data.Nationality;
             GridPlayerB.enabled = true;
             GridPlayerA.enabled = true;
             displayScoreA++;
             // Both the card and its placeholder are tracked, so GetTeam can clear them before the
             // next match.
-            goalMakersList.Add(tmp);
-            goalMakersList.Add(tmpEmpty);
+            goalMakersList.Add(scorerCard);
+            goalMakersList.Add(placeholder);
             UpdateScore();
         }
         // Side B uses shorter random gaps (0.3 to 1.5 s) than side A (0.5 to 2 s).
@@ -872,67 +870,67 @@ public class TournamentManager2 : MonoBehaviour
                 catch { }
             }
             GameObject template = new GameObject("nEw");
-            GameObject tmpEmpty = Instantiate(template, transform.position, Quaternion.identity) as GameObject;
+            GameObject placeholder = Instantiate(template, transform.position, Quaternion.identity);
             Destroy(template);
-            tmpEmpty.transform.parent = GridPlayerA.transform;
-            GameObject tmp = Instantiate(Resources.Load("Players/MatchPlayerR"), transform.position, Quaternion.identity) as GameObject;
-            tmp.transform.parent = GridPlayerB.transform;
-            tmp.transform.localScale = Vector3.one;
-            tmp.transform.GetChild(6).GetComponent<UILabel>().text = HelperUnityEngine.instance.CorrectLastName(data) + " " + displayTime.ToString("f0") + "'";
-            tmp.GetComponent<UISprite>().spriteName = CardManager.instance.SpriteName(data.Card_Type);
-            tmp.transform.GetChild(0).GetComponent<UILabel>().text = HelperUnityEngine.instance.CorrectLastName(data);
-            tmp.transform.GetChild(1).GetComponent<UILabel>().text = "" + data.Rating;
-            tmp.transform.GetChild(2).GetComponent<UILabel>().text = HelperUnityEngine.instance.CorrectPosition(data.Club_Position);
+            placeholder.transform.parent = GridPlayerA.transform;
+            GameObject scorerCard = Instantiate(Resources.Load("Players/MatchPlayerR"), transform.position, Quaternion.identity) as GameObject;
+            scorerCard.transform.parent = GridPlayerB.transform;
+            scorerCard.transform.localScale = Vector3.one;
+            scorerCard.transform.GetChild(6).GetComponent<UILabel>().text = HelperUnityEngine.instance.CorrectLastName(data) + " " + displayTime.ToString("f0") + "'";
+            scorerCard.GetComponent<UISprite>().spriteName = CardManager.instance.SpriteName(data.Card_Type);
+            scorerCard.transform.GetChild(0).GetComponent<UILabel>().text = HelperUnityEngine.instance.CorrectLastName(data);
+            scorerCard.transform.GetChild(1).GetComponent<UILabel>().text = "" + data.Rating;
+            scorerCard.transform.GetChild(2).GetComponent<UILabel>().text = HelperUnityEngine.instance.CorrectPosition(data.Club_Position);
             if (data.Card_Type == "Gold Inform" || data.Card_Type == "OTW")
             {
-                tmp.transform.GetChild(0).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("f2df93");
+                scorerCard.transform.GetChild(0).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("f2df93");
             }
             else if (data.Card_Type == "Hero")
             {
-                tmp.transform.GetChild(0).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("8a7caf");
+                scorerCard.transform.GetChild(0).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("8a7caf");
             }
             else if (data.Card_Type == "SBC")
             {
-                tmp.transform.GetChild(0).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("d7e9f3");
+                scorerCard.transform.GetChild(0).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("d7e9f3");
             }
             else if (data.Card_Type == "Scream")
             {
-                tmp.transform.GetChild(0).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("000000");
+                scorerCard.transform.GetChild(0).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("000000");
             }
             else
             {
-                tmp.transform.GetChild(0).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("434343");
+                scorerCard.transform.GetChild(0).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("434343");
             }
 
             if (data.Card_Type == "OTW")
             {
-                tmp.transform.GetChild(1).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("f2df93");
-                tmp.transform.GetChild(2).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("f2df93");
+                scorerCard.transform.GetChild(1).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("f2df93");
+                scorerCard.transform.GetChild(2).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("f2df93");
             }
             else if (data.Card_Type == "SBC")
             {
-                tmp.transform.GetChild(1).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("d7e9f3");
-                tmp.transform.GetChild(2).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("d7e9f3");
+                scorerCard.transform.GetChild(1).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("d7e9f3");
+                scorerCard.transform.GetChild(2).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("d7e9f3");
             }
             else if (data.Card_Type == "Scream")
             {
-                tmp.transform.GetChild(1).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("fd6f25");
-                tmp.transform.GetChild(2).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("fd6f25");
+                scorerCard.transform.GetChild(1).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("fd6f25");
+                scorerCard.transform.GetChild(2).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("fd6f25");
             }
             else
             {
-                tmp.transform.GetChild(1).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("434343");
-                tmp.transform.GetChild(2).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("434343");
+                scorerCard.transform.GetChild(1).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("434343");
+                scorerCard.transform.GetChild(2).GetComponent<UILabel>().color = HelperUnityEngine.instance.HexToColor("434343");
             }
-            StartCoroutine(tmp.transform.GetChild(3).GetComponent<DownloadImage>().coDownloadImage(data.Id));
-            StartCoroutine(tmp.transform.GetChild(5).GetComponent<DownloadClubImage>().coDownloadImage(data.Club_Id));
-            tmp.transform.GetChild(4).GetComponent<UISprite>().spriteName = data.Nationality;
+            StartCoroutine(scorerCard.transform.GetChild(3).GetComponent<DownloadImage>().coDownloadImage(data.Id));
+            StartCoroutine(scorerCard.transform.GetChild(5).GetComponent<DownloadClubImage>().coDownloadImage(data.Club_Id));
+            scorerCard.transform.GetChild(4).GetComponent<UISprite>().spriteName = data.Nationality;
 
             GridPlayerB.enabled = true;
             GridPlayerA.enabled = true;
             displayScoreB++;
-            goalMakersList.Add(tmp);
-            goalMakersList.Add(tmpEmpty);
+            goalMakersList.Add(scorerCard);
+            goalMakersList.Add(placeholder);
             UpdateScore();
         }
     }
@@ -1099,15 +1097,15 @@ public class TournamentManager2 : MonoBehaviour
     /// <summary>
     /// The eligible club groups of the bracket being built; CreateTeams refills it for each bracket.
     /// </summary>
-    private static List<int> randomNumbers_bottom = new List<int>();
+    private static List<int> eligibleGroups = new List<int>();
     private static int PickNumber()
     {
-        if (randomNumbers_bottom.Count <= 0)
+        if (eligibleGroups.Count <= 0)
             return -1;
 
-        int index = UnityEngine.Random.Range(0, randomNumbers_bottom.Count);
-        int number = randomNumbers_bottom[index];
-        randomNumbers_bottom.RemoveAt(index);
+        int index = UnityEngine.Random.Range(0, eligibleGroups.Count);
+        int number = eligibleGroups[index];
+        eligibleGroups.RemoveAt(index);
 
         return number;
     }
