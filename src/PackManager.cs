@@ -32,7 +32,7 @@ public class PackManager : MonoBehaviour
     public int victories;
     int pack_count;
 
-    string p_name;
+    string p_sprite_name;
     string p_func;
 
     int randomAd;
@@ -175,7 +175,7 @@ public class PackManager : MonoBehaviour
         }
     }
 
-    void OpenSilverPackRegular(GameObject tmp, Pack p)
+    void OpenSilverPackRegular(GameObject packObject, Pack p)
     {
         // The chance of pre-loading an interstitial drops with pack value: 1 in 2 here, 1 in 3
         // Gold, 1 in 4 Premium, 1 in 5 Special. randomAd is kept in a field because ShowPack reads
@@ -187,11 +187,11 @@ public class PackManager : MonoBehaviour
         }
         if (!p.used  )
         {
-            StartCoroutine(OpenPack(tmp, p, 69, 79));
+            StartCoroutine(OpenPack(packObject, p, 69, 79));
         }
     }
 
-    void OpenGoldPackRegular(GameObject tmp, Pack p)
+    void OpenGoldPackRegular(GameObject packObject, Pack p)
     {
         randomAd = UnityEngine.Random.Range(0, 3);
         if (randomAd == 0)
@@ -200,11 +200,11 @@ public class PackManager : MonoBehaviour
         }
         if (!p.used )
         {
-            StartCoroutine(OpenPack(tmp, p, 78, 83));
+            StartCoroutine(OpenPack(packObject, p, 78, 83));
         }
     }
 
-    void OpenGoldPremiumPackRegular(GameObject tmp, Pack p)
+    void OpenGoldPremiumPackRegular(GameObject packObject, Pack p)
     {
         randomAd = UnityEngine.Random.Range(0, 4);
         if (randomAd == 0)
@@ -229,11 +229,11 @@ public class PackManager : MonoBehaviour
         }
         if (!p.used )
         {
-            StartCoroutine(OpenPack(tmp, p, 84, valuePick));
+            StartCoroutine(OpenPack(packObject, p, 84, valuePick));
         }
     }
 
-    void OpenLegendRegular(GameObject tmp, Pack p)
+    void OpenLegendRegular(GameObject packObject, Pack p)
     {
         randomAd = UnityEngine.Random.Range(0, 5);
         if (randomAd == 0)
@@ -242,17 +242,17 @@ public class PackManager : MonoBehaviour
         }
         if (!p.used)
         {
-            StartCoroutine(OpenPack(tmp, p, 85, 98));
+            StartCoroutine(OpenPack(packObject, p, 85, 98));
         }
     }
 
 
-    IEnumerator OpenPack(GameObject tmp, Pack p, int min_rating, int max_rating)
+    IEnumerator OpenPack(GameObject packObject, Pack p, int min_rating, int max_rating)
     {
         if (!p.arivedFromShop) pack_count++;
         // Card pool for the eight common cards: Gold cards rated 77 up to max_rating, plus every
         // Silver card whatever its rating. min_rating does not filter this pool.
-        RoundData[] getAllItems = Array.FindAll(PlayerGenerator.instance.allRoundData, c => (c.Rating >= 77 && c.Rating <= max_rating && c.Card_Type == "Gold") || c.Card_Type == "Silver").ToArray<RoundData>();
+        RoundData[] cardPool = Array.FindAll(PlayerGenerator.instance.allRoundData, c => (c.Rating >= 77 && c.Rating <= max_rating && c.Card_Type == "Gold") || c.Card_Type == "Silver").ToArray<RoundData>();
         // Set before the first yield. The handlers check p.used before starting this coroutine, so
         // a second tap on the same pack does nothing.
         p.used = true;
@@ -261,11 +261,10 @@ public class PackManager : MonoBehaviour
         // Eight random cards from the pool, then exactly one extra "key" card is appended below,
         // so every opened pack holds 9 cards. Each supported max_rating (79, 83, 85, 88, 90, 98)
         // matches one branch below.
-        IEnumerable<RoundData> someItems = PickSomeInRandomOrder(getAllItems.ToList(), 8);
+        IEnumerable<RoundData> someItems = PickSomeInRandomOrder(cardPool.ToList(), 8);
         // Materialised once, because the random picker is lazy and enumerating it twice would give
         // a different draw.
-        var someNonRandomItems = someItems.ToList();
-        p.data = someNonRandomItems.ToList();
+        p.data = someItems.ToList();
 
 
         // 98 comes only from OpenLegendRegular. It guarantees one Icon card and always plays the
@@ -274,10 +273,10 @@ public class PackManager : MonoBehaviour
         {
             // Random.Range(int, int) excludes its upper bound, so every index is valid. An empty
             // list would throw here.
-            List<RoundData> myList = Array.FindAll(PlayerGenerator.instance.allRoundData, c => c.Card_Type == "Icon").ToList();
-            RoundData asd = myList[UnityEngine.Random.Range(0, myList.Count)];
+            List<RoundData> keyCardPool = Array.FindAll(PlayerGenerator.instance.allRoundData, c => c.Card_Type == "Icon").ToList();
+            RoundData keyCard = keyCardPool[UnityEngine.Random.Range(0, keyCardPool.Count)];
             walkout = true;
-            p.data.Add(asd);
+            p.data.Add(keyCard);
         }
         else if (max_rating == 90 || max_rating == 88 || max_rating == 85)
         {
@@ -287,39 +286,39 @@ public class PackManager : MonoBehaviour
             {
                 // The "Rating <= 90" test binds only to Icon. Gold Inform, OTW and Scream cards
                 // qualify at any rating.
-                List<RoundData> myList = Array.FindAll(PlayerGenerator.instance.allRoundData, c => (c.Rating <= 90 && c.Card_Type == "Icon") || c.Card_Type == "Gold Inform" || c.Card_Type == "OTW" || c.Card_Type == "Scream").ToList();
-                RoundData asd = myList[UnityEngine.Random.Range(0, myList.Count)];
-                p.data.Add(asd);
+                List<RoundData> keyCardPool = Array.FindAll(PlayerGenerator.instance.allRoundData, c => (c.Rating <= 90 && c.Card_Type == "Icon") || c.Card_Type == "Gold Inform" || c.Card_Type == "OTW" || c.Card_Type == "Scream").ToList();
+                RoundData keyCard = keyCardPool[UnityEngine.Random.Range(0, keyCardPool.Count)];
+                p.data.Add(keyCard);
                 walkout = true;
             }
             else if (max_rating == 88)
             {
-                List<RoundData> myList = Array.FindAll(PlayerGenerator.instance.allRoundData, c => (c.Rating <= 88 && c.Card_Type == "Gold Inform") || c.Card_Type == "OTW" || c.Card_Type == "Scream").ToList();
-                RoundData asd = myList[UnityEngine.Random.Range(0, myList.Count)];
-                p.data.Add(asd);
+                List<RoundData> keyCardPool = Array.FindAll(PlayerGenerator.instance.allRoundData, c => (c.Rating <= 88 && c.Card_Type == "Gold Inform") || c.Card_Type == "OTW" || c.Card_Type == "Scream").ToList();
+                RoundData keyCard = keyCardPool[UnityEngine.Random.Range(0, keyCardPool.Count)];
+                p.data.Add(keyCard);
                 walkout = true;
             }
             else if (max_rating == 85)
             {
-                List<RoundData> myList = Array.FindAll(PlayerGenerator.instance.allRoundData, c => (c.Rating <= 85 && c.Card_Type == "Gold") || c.Card_Type == "Scream").ToList();
-                RoundData asd = myList[UnityEngine.Random.Range(0, myList.Count)];
-                p.data.Add(asd);
+                List<RoundData> keyCardPool = Array.FindAll(PlayerGenerator.instance.allRoundData, c => (c.Rating <= 85 && c.Card_Type == "Gold") || c.Card_Type == "Scream").ToList();
+                RoundData keyCard = keyCardPool[UnityEngine.Random.Range(0, keyCardPool.Count)];
+                p.data.Add(keyCard);
                 walkout = false;
             }
         }
         else if (max_rating == 83)
         {
-            List<RoundData> myList = Array.FindAll(PlayerGenerator.instance.allRoundData, c => (c.Rating <= 83 && c.Card_Type == "Gold") || c.Card_Type == "Scream").ToList();
-            RoundData asd = myList[UnityEngine.Random.Range(0, myList.Count)];
-            p.data.Add(asd);
+            List<RoundData> keyCardPool = Array.FindAll(PlayerGenerator.instance.allRoundData, c => (c.Rating <= 83 && c.Card_Type == "Gold") || c.Card_Type == "Scream").ToList();
+            RoundData keyCard = keyCardPool[UnityEngine.Random.Range(0, keyCardPool.Count)];
+            p.data.Add(keyCard);
             walkout = false;
         }
         else if (max_rating == 79)
         {
             // Silver pack key card: any card type rated 79 or less.
-            List<RoundData> myList = Array.FindAll(PlayerGenerator.instance.allRoundData, c => c.Rating <= 79).ToList();
-            RoundData asd = myList[UnityEngine.Random.Range(0, myList.Count)];
-            p.data.Add(asd);
+            List<RoundData> keyCardPool = Array.FindAll(PlayerGenerator.instance.allRoundData, c => c.Rating <= 79).ToList();
+            RoundData keyCard = keyCardPool[UnityEngine.Random.Range(0, keyCardPool.Count)];
+            p.data.Add(keyCard);
             walkout = false;
         }
 
@@ -328,7 +327,7 @@ public class PackManager : MonoBehaviour
         {
             if (pack_objects[i].activeInHierarchy)
             {
-                if (pack_objects[i].Equals(tmp))
+                if (pack_objects[i].Equals(packObject))
                 {
                     continue;
                 }
@@ -341,15 +340,15 @@ public class PackManager : MonoBehaviour
 
         // Reparented out of the grid so the grid layout no longer moves it while it tweens to the
         // centre.
-        tmp.transform.parent = MainMenyManager.instance.packsPage.transform;
-        TweenScale.Begin(tmp, .5f, new Vector3(1.8f, 1.8f, 1.8f));
-        TweenPosition.Begin(tmp, .5f, Vector3.zero);
+        packObject.transform.parent = MainMenyManager.instance.packsPage.transform;
+        TweenScale.Begin(packObject, .5f, new Vector3(1.8f, 1.8f, 1.8f));
+        TweenPosition.Begin(packObject, .5f, Vector3.zero);
         // The wait matches the 0.5 s scale and move tweens, so the flip starts only after they
         // end.
         yield return new WaitForSeconds(.5f);
 
-        TweenRotation.Begin(tmp, .5f, Quaternion.Euler(new Vector3(0, 90, 0)));
-        TweenAlpha.Begin(tmp, .5f, 0, 0);
+        TweenRotation.Begin(packObject, .5f, Quaternion.Euler(new Vector3(0, 90, 0)));
+        TweenAlpha.Begin(packObject, .5f, 0, 0);
 
         // Placeholder only; the loop below assigns it whenever the pack has at least one card.
         RoundData foundItem = new RoundData();
@@ -400,8 +399,8 @@ public class PackManager : MonoBehaviour
 
         yield return new WaitForSeconds(.5f);
         GameObject gameObject = Instantiate(Resources.Load("Players/best_player_pack"), Vector3.zero, Quaternion.identity) as GameObject;
-        TweenRotation tmp_tr = TweenRotation.Begin(gameObject, .5f, Quaternion.Euler(new Vector3(0, 0, 0)));
-        tmp_tr.from = new Vector3(0, 90, 0);
+        TweenRotation cardFlip = TweenRotation.Begin(gameObject, .5f, Quaternion.Euler(new Vector3(0, 0, 0)));
+        cardFlip.from = new Vector3(0, 90, 0);
 
 
         // The billboards start off screen at ±441 and slide in only for a walkout. Children 3, 4
@@ -680,7 +679,7 @@ public class PackManager : MonoBehaviour
     /// Shows all cards of the pack sorted by rating, highest first, and adds every one to the saved
     /// collection.
     /// </summary>
-    public void ShowPack(Pack p, GameObject tmp)
+    public void ShowPack(Pack p, GameObject revealCard)
     {
         // Uses randomAd from the last Open call. It is 0 only when that call pre-loaded an
         // interstitial.
@@ -692,7 +691,7 @@ public class PackManager : MonoBehaviour
         TweenPosition.Begin(billboardLeft.gameObject, .3f, new Vector3(-441, 0, 0));
         fire_works.SetActive(false);
         tapCard.enabled = false;
-        tmp.SetActive(false);
+        revealCard.SetActive(false);
         List<RoundData> sortedPack = p.data.OrderByDescending(o => o.Rating).ToList();
         for (int i = 0; i < sortedPack.Count; i++)
         {
@@ -837,8 +836,7 @@ public class PackManager : MonoBehaviour
                 pack_count = 0;
                 MainMenyManager.instance.BackToDraftFromRecievePacks();
                 // The int range (1, 3) gives 1 or 2, used as the interstitial delay.
-                var rn = UnityEngine.Random.Range(1, 3);
-                StartCoroutine(Admob.instance.ShowInterstitial(rn));
+                StartCoroutine(Admob.instance.ShowInterstitial(UnityEngine.Random.Range(1, 3)));
             }
         }
         else
@@ -985,13 +983,13 @@ public class PackManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The Unity Ads callback receives only the result, so the pack choice is kept in p_name and
+    /// The Unity Ads callback receives only the result, so the pack choice is kept in p_sprite_name and
     /// p_func. A later video started before this one finishes overwrites them.
     /// </summary>
     void ShowRewardedVideo(string sprite_name, string pac_func, GameObject b)
     {
         p_func = pac_func;
-        p_name = sprite_name;
+        p_sprite_name = sprite_name;
         b.GetComponent<VideoTimer>().Video_Started();
         var options = new UnityEngine.Advertisements.ShowOptions { resultCallback = HandleShowResult };
         UnityEngine.Advertisements.Advertisement.Show("rewardedVideo", options);
@@ -1003,7 +1001,7 @@ public class PackManager : MonoBehaviour
         if (result == UnityEngine.Advertisements.ShowResult.Finished)
         {
             MainMenyManager.instance.OpenPacksPageFromShop();
-            GetPack_Shop(p_name, p_func);
+            GetPack_Shop(p_sprite_name, p_func);
         }
 
     }
@@ -1017,10 +1015,10 @@ public class PackManager : MonoBehaviour
     private static IEnumerable<SomeType> PickSomeInRandomOrder<SomeType>(IEnumerable<SomeType> someTypes, int maxCount)
     {
         System.Random rnd = new System.Random(DateTime.Now.Millisecond);
-        Dictionary<double, SomeType> sorted = new Dictionary<double, SomeType>();
+        Dictionary<double, SomeType> byRandomKey = new Dictionary<double, SomeType>();
         foreach (SomeType item in someTypes)
-            sorted[rnd.NextDouble()] = item;
+            byRandomKey[rnd.NextDouble()] = item;
 
-        return (from KVP in sorted.OrderBy(KVP => KVP.Key).Take(maxCount) select KVP.Value);
+        return (from KVP in byRandomKey.OrderBy(KVP => KVP.Key).Take(maxCount) select KVP.Value);
     }
 }
