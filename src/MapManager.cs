@@ -147,13 +147,13 @@ public class MapManager : MonoBehaviour
     {
         // The neighbour list is taken once here, because matches is overwritten by any other
         // PossibleMatches call.
-        string[] array = PossibleMatches(data, MapManagerIndex);
+        string[] neighbours = PossibleMatches(data, MapManagerIndex);
 
         for (int i = 0; i < dataList.Count; i++)
         {
-            for (int k = 0; k < array.Length; k++)
+            for (int k = 0; k < neighbours.Length; k++)
             {
-                if (dataList[i].Computer_Position.Equals(array[k]))
+                if (dataList[i].Computer_Position.Equals(neighbours[k]))
                 {
                     RoundData otherData = dataList[i];
 
@@ -342,7 +342,7 @@ public class MapManager : MonoBehaviour
     /// </summary>
     public string[] PossibleMatches(RoundData data, int index)
     {
-        string temp = string.Empty;
+        string linkNames = string.Empty;
 
         if (!data.Sub)
         {
@@ -357,10 +357,10 @@ public class MapManager : MonoBehaviour
                         Transform child = map[i].transform.Find(data.Computer_Position);
 
                         // Throws if the prefab has no slot named Computer_Position. The catch
-                        // below logs it, leaving temp empty.
+                        // below logs it, leaving linkNames empty.
                         for (int j = 0; j < child.childCount; j++)
                         {
-                            temp = temp + child.transform.GetChild(j).name + " ";
+                            linkNames = linkNames + child.transform.GetChild(j).name + " ";
                         }
                         break;
                     }
@@ -374,8 +374,8 @@ public class MapManager : MonoBehaviour
 
         // The trailing space is trimmed first so the split does not yield an empty last entry.
         // Names that contain spaces would be split apart.
-        temp = temp.TrimEnd();
-        matches = temp.Split(' ');
+        linkNames = linkNames.TrimEnd();
+        matches = linkNames.Split(' ');
 
         return matches;
     }

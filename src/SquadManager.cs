@@ -112,10 +112,10 @@ public class SquadManager : MonoBehaviour
 	/// <summary>
 	/// Builds one clickable challenge tile under squad_grid and a matching Challenge record.
 	/// Clicking the tile calls LoadDraft with this exact Challenge instance, bound through the
-	/// EventDelegate parameter. A value of -1 for both different_nations and different_legaues
+	/// EventDelegate parameter. A value of -1 for both different_nations and different_leagues
 	/// means Submit skips the distinct-count checks.
 	/// </summary>
-	public void Create_Squad_Challenge_Visual(string name, string description, string reward_pack, string reward_spriteName, int gold, string sprite_name, string id, string[] req, int min_rating, int min_chemistry, int players_in_squad, int max_nation_same, int max_league_same, int different_nations, int different_legaues, bool use_different, string pack_sprite_name, string pack_id_func)
+	public void Create_Squad_Challenge_Visual(string name, string description, string reward_pack, string reward_spriteName, int gold, string sprite_name, string id, string[] requirements, int min_rating, int min_chemistry, int players_in_squad, int max_nation_same, int max_league_same, int different_nations, int different_leagues, bool use_different, string pack_sprite_name, string pack_id_func)
 	{
 		GameObject gameObject = NGUITools.AddChild(squad_grid.gameObject, challenge_item);
 		gameObject.name = name;
@@ -150,14 +150,14 @@ public class SquadManager : MonoBehaviour
 		squad_grid.enabled = true;
 		Challenge challenge = new Challenge();
 		challenge.id = id;
-		challenge.RequirementsInfo = req;
+		challenge.RequirementsInfo = requirements;
 		challenge.min_TeamRating = min_rating;
 		challenge.min_TeamChemistry = min_chemistry;
 		challenge.players_in_squad = players_in_squad;
 		challenge.max_nation_same = max_nation_same;
 		challenge.max_league_same = max_league_same;
 		challenge.different_nations = different_nations;
-		challenge.different_league = different_legaues;
+		challenge.different_league = different_leagues;
 		challenge.use_different = use_different;
 		challenge.gold_reward = gold;
 		challenge.packType = reward_pack;
@@ -171,11 +171,11 @@ public class SquadManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Resets every piece of the previous draft, then opens a fresh squad for cc. Old UI objects
+	/// Resets every piece of the previous draft, then opens a fresh squad for challenge. Old UI objects
 	/// are moved under UIRoot and hidden, not destroyed. Nothing happens unless at least 11 cards
 	/// are saved, because the draft needs a full eleven.
 	/// </summary>
-	public void LoadDraft(Challenge cc)
+	public void LoadDraft(Challenge challenge)
 	{
 		if (SaveLoadCards.instance.cardToSave.Count >= 11)
 		{
@@ -221,15 +221,15 @@ public class SquadManager : MonoBehaviour
 			// Each draft gets a new team id. SetPlayerSlot stamps it on every card placed in this
 			// squad.
 			teamID = Manager.instance.generateID();
-			for (int l = 0; l < cc.RequirementsInfo.Length; l++)
+			for (int l = 0; l < challenge.RequirementsInfo.Length; l++)
 			{
 				GameObject gameObject = NGUITools.AddChild(req_grid.gameObject, req);
-				gameObject.GetComponent<UILabel>().text = cc.RequirementsInfo[l];
+				gameObject.GetComponent<UILabel>().text = challenge.RequirementsInfo[l];
 				NGUITools.SetActive(gameObject, state: true);
 				req_grid.enabled = true;
 				requireList.Add(gameObject);
 			}
-			currentChallenge = cc;
+			currentChallenge = challenge;
 			inActiveSquadBuilding = true;
 			LoadFormation(0);
 			InitMap(0);
@@ -406,8 +406,8 @@ public class SquadManager : MonoBehaviour
 					// removed from the filter pool.
 					if (dataList.Any((RoundData item) => item.Id == data.Id))
 					{
-						int index2 = dataList.FindIndex((RoundData items) => items.Id == data.Id);
-						dataList.RemoveAt(index2);
+						int dataIndex = dataList.FindIndex((RoundData items) => items.Id == data.Id);
+						dataList.RemoveAt(dataIndex);
 						dataList.Add(data);
 						Debug.Log("Contains data");
 					}
@@ -421,9 +421,9 @@ public class SquadManager : MonoBehaviour
 					activeData = null;
 					// The slot label holds the formation's position text. When it matches the
 					// card's own position, the card gets the +1 chemistry and the green label.
-					string text = formationList[i].transform.GetChild(0).transform.GetChild(0).GetComponent<UILabel>()
+					string slotPosition = formationList[i].transform.GetChild(0).transform.GetChild(0).GetComponent<UILabel>()
 						.text;
-					if (HelperUnityEngine.instance.CorrectPosition(data.Club_Position).Equals(text))
+					if (HelperUnityEngine.instance.CorrectPosition(data.Club_Position).Equals(slotPosition))
 					{
 						formationList[i].transform.GetChild(0).transform.GetChild(0).GetComponent<UILabel>()
 							.color = Color.green;
@@ -456,11 +456,11 @@ public class SquadManager : MonoBehaviour
 					}
 					// Links depend on neighbours, so every card's Orange and Green counts are
 					// cleared and rebuilt against the whole squad, not only the card just placed.
-					foreach (RoundData data2 in dataList)
+					foreach (RoundData cardData in dataList)
 					{
-						data2.Orange = 0;
-						data2.Green = 0;
-						MapManager.instance.GetChemistry(data2.Computer_Position, data2, dataList);
+						cardData.Orange = 0;
+						cardData.Green = 0;
+						MapManager.instance.GetChemistry(cardData.Computer_Position, cardData, dataList);
 					}
 					formationList[i].GetComponent<UISprite>().enabled = false;
 					// Tapping a placed card later opens the switch flow for this position and this
@@ -499,21 +499,21 @@ public class SquadManager : MonoBehaviour
 				{
 					// Groups the squad by nationality, largest group first, so the per-nation cap
 					// is tested against the largest nation's count.
-					var enumerable = from a in (from x in dataList
+					var nationGroups = from a in (from x in dataList
 							group x by x.Nationality into g
 							select new { g, count = g.Count() }).OrderByDescending(a => a.count)
 						select new { a.g.Key, Count = a.count, Value = a.g.First().Nationality };
-					foreach (var item in enumerable)
+					foreach (var nationGroup in nationGroups)
 					{
-						if (item.Count <= currentChallenge.max_nation_same)
+						if (nationGroup.Count <= currentChallenge.max_nation_same)
 						{
-							var enumerable2 = from a in (from z in dataList
+							var leagueGroups = from a in (from z in dataList
 									group z by z.League into w
 									select new { w, count = w.Count() }).OrderByDescending(a => a.count)
 								select new { a.w.Key, Count = a.count, Value = a.w.First().League };
-							foreach (var item2 in enumerable2)
+							foreach (var leagueGroup in leagueGroups)
 							{
-								if (item2.Count <= currentChallenge.max_league_same)
+								if (leagueGroup.Count <= currentChallenge.max_league_same)
 								{
 									// Both distinct-count fields set to -1 mean the challenge has
 									// no nation or league variety rule, so meeting the caps is
@@ -529,9 +529,9 @@ public class SquadManager : MonoBehaviour
 									// For example, a squad with players from leagues A, A, B, ...
 									// counts each league once. The number of distinct leagues must
 									// equal different_league exactly, not merely reach it.
-									if (dataList.Select((RoundData xxx) => xxx.League).Distinct().Count() == currentChallenge.different_league)
+									if (dataList.Select((RoundData card) => card.League).Distinct().Count() == currentChallenge.different_league)
 									{
-										if (dataList.Select((RoundData xxxx) => xxxx.Nationality).Distinct().Count() == currentChallenge.different_nations)
+										if (dataList.Select((RoundData card) => card.Nationality).Distinct().Count() == currentChallenge.different_nations)
 										{
 											currentChallenge.Finished = true;
 											MainMenyManager.instance.CloseSquadDraft();
@@ -840,8 +840,7 @@ public class SquadManager : MonoBehaviour
 		TextReader textReader = new StreamReader(path);
 		try
 		{
-			List<T> result = (List<T>)xmlSerializer.Deserialize(textReader);
-			return result;
+			return (List<T>)xmlSerializer.Deserialize(textReader);
 		}
 		finally
 		{
