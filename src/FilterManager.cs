@@ -58,17 +58,17 @@ public class FilterManager : MonoBehaviour
         // onto the saved RoundData objects themselves.
         data = SaveLoadCards.instance.cardToSave;
 
-        var groups_obj = from x in data group x by x.Id into grp select new { count = grp.Count(), name = grp.Key, dup = grp.First().Id };
+        var groups_obj = from x in data group x by x.Id into grp select new { count = grp.Count(), name = grp.Key, id = grp.First().Id };
         var sorted_groups_obj = groups_obj.OrderByDescending(x => x.count);
-        foreach (var dd in sorted_groups_obj)
+        foreach (var id_group in sorted_groups_obj)
         {
             for (int i = 0; i < data.Count; i++)
             {
-                if (data[i].Id.Equals(dd.dup))
+                if (data[i].Id.Equals(id_group.id))
                 {
                     // Every copy gets the group count, so the copy kept by the GroupBy below also
                     // carries it. Example: three cards with the same Id each get dups = 3.
-                    data[i].dups = dd.count;
+                    data[i].dups = id_group.count;
                 }
             }
         }
@@ -162,7 +162,7 @@ public class FilterManager : MonoBehaviour
             SaveLoadCards.instance.dataObjects[i].SetActive(false);
         }
 
-        List<RoundData> page_data = new List<RoundData>();
+        List<RoundData> page_data;
         // Squad cards are dropped after Take, so a page can show fewer than twelve cards even when
         // more cards follow. SaveLoadCards.dataObjects must hold at least twelve slots, because
         // slots are indexed by position in page_data.

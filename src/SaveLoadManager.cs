@@ -129,9 +129,7 @@ public class SaveLoadManager : MonoBehaviour
 	/// </summary>
 	public void ResetSavings()
 	{
-		List<RoundData> templist = new List<RoundData>();
-
-		Serialize<RoundData>(templist);
+		Serialize<RoundData>(new List<RoundData>());
 	}
 
 	public void Save()
@@ -267,7 +265,6 @@ public class SaveLoadManager : MonoBehaviour
 	void GetSavedDraft(int mapIndex, List<RoundData> data, float rating, float chemistry)
 	{
 		// SetLine reads listData, so it must point at this squad before SetLine runs below.
-		listData = new List<RoundData>();
 		listData = data;
 
 		// Views left from a previously opened squad are hidden and destroyed before new ones are
