@@ -77,10 +77,10 @@ public class FutSummaryManager : MonoBehaviour
 
         SetLane(startPlayers);
         StartCoroutine(SetNation(data));
-        // SetLeauge also turns the back button and the simulate collider back on after 3.5 s, so
+        // SetLeague also turns the back button and the simulate collider back on after 3.5 s, so
         // they stay unusable until the summary has mostly played.
-        StartCoroutine(SetLeauge(data));
-        StartCoroutine(SetClub(data));
+        StartCoroutine(SetLeague(data));
+        StartCoroutine(SetSecondLeague(data));
 
         // The animation starts counting from totalRating, not from zero.
         StartCoroutine(SetScoreAnimation(squadRating, squadRatingLabel, squadRatingFill, .4f, 2f, totalRating));
@@ -227,13 +227,13 @@ public class FutSummaryManager : MonoBehaviour
         yield return new WaitForSeconds(3.5f);
 
         Dictionary<string, int> myNationCounts = new Dictionary<string, int>();
-        string[] roundata = new string[data.Count];
-        for (int j = 0; j < roundata.Length; j++)
+        string[] nationalities = new string[data.Count];
+        for (int j = 0; j < nationalities.Length; j++)
         {
-            roundata[j] = data[j].Nationality;
+            nationalities[j] = data[j].Nationality;
         }
 
-        var ranking = roundata.GroupBy(x => x).ToDictionary(g => g.Key, g => g.Count());
+        var ranking = nationalities.GroupBy(x => x).ToDictionary(g => g.Key, g => g.Count());
 
         foreach (var item in ranking)
         {
@@ -251,7 +251,7 @@ public class FutSummaryManager : MonoBehaviour
         }
     }
 
-    IEnumerator SetLeauge(List<RoundData> data)
+    IEnumerator SetLeague(List<RoundData> data)
     {
         leagueSprite.alpha = 0;
         leagueName.text = string.Empty;
@@ -266,13 +266,13 @@ public class FutSummaryManager : MonoBehaviour
         try
         {
             Dictionary<string, int> myleagueCounts = new Dictionary<string, int>();
-            string[] roundata = new string[data.Count];
-            for (int j = 0; j < roundata.Length; j++)
+            string[] leagues = new string[data.Count];
+            for (int j = 0; j < leagues.Length; j++)
             {
-                roundata[j] = data[j].League;
+                leagues[j] = data[j].League;
             }
 
-            var ranking = roundata.GroupBy(x => x).ToDictionary(g => g.Key, g => g.Count());
+            var ranking = leagues.GroupBy(x => x).ToDictionary(g => g.Key, g => g.Count());
 
             foreach (var item in ranking)
             {
@@ -293,7 +293,7 @@ public class FutSummaryManager : MonoBehaviour
         }
     }
 
-    IEnumerator SetClub(List<RoundData> data)
+    IEnumerator SetSecondLeague(List<RoundData> data)
     {
         secondLeagueSprite.alpha = 0;
         secondLeagueName.text = string.Empty;
@@ -303,23 +303,23 @@ public class FutSummaryManager : MonoBehaviour
 
         try
         {
-            Dictionary<string, int> myClubCounts = new Dictionary<string, int>();
-            string[] roundata = new string[data.Count];
-            for (int j = 0; j < roundata.Length; j++)
+            Dictionary<string, int> myLeagueCounts = new Dictionary<string, int>();
+            string[] leagues = new string[data.Count];
+            for (int j = 0; j < leagues.Length; j++)
             {
-                roundata[j] = data[j].League;
+                leagues[j] = data[j].League;
             }
 
-            var ranking = roundata.GroupBy(x => x).ToDictionary(g => g.Key, g => g.Count());
+            var ranking = leagues.GroupBy(x => x).ToDictionary(g => g.Key, g => g.Count());
 
             foreach (var item in ranking)
             {
-                myClubCounts.Add(item.Key, item.Value);
+                myLeagueCounts.Add(item.Key, item.Value);
             }
 
             // Ascending order, so this picks the league with the fewest players in the squad, not
-            // the most common one already shown by SetLeauge.
-            foreach (KeyValuePair<string, int> item in myClubCounts.OrderBy(r => r.Value).Take(1))
+            // the most common one already shown by SetLeague.
+            foreach (KeyValuePair<string, int> item in myLeagueCounts.OrderBy(r => r.Value).Take(1))
             {
                 secondLeagueSprite.alpha = 1;
                 secondLeagueSprite.spriteName = item.Key;

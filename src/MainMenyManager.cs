@@ -187,15 +187,15 @@ public class MainMenyManager : MonoBehaviour {
         {
             // This is the number of tournaments left out of 5. For example, 3 played gives "Play 2
             // more tournaments", and 4 played gives the singular form.
-            int tmp = 5 - PlayerManager.instance.p.PlayedDrafts;
+            int tournamentsLeft = 5 - PlayerManager.instance.p.PlayedDrafts;
 
-            if (tmp == 1)
+            if (tournamentsLeft == 1)
             {
-                StoreManager.instance.playedDrafts.text = "Play " + (tmp) + " more tournament to earn 25K coins!";
+                StoreManager.instance.playedDrafts.text = "Play " + (tournamentsLeft) + " more tournament to earn 25K coins!";
             }
             else
             {
-                StoreManager.instance.playedDrafts.text = "Play " + (tmp) + " more tournaments to earn 25K coins!";
+                StoreManager.instance.playedDrafts.text = "Play " + (tournamentsLeft) + " more tournaments to earn 25K coins!";
             }
             
         }
