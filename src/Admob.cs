@@ -33,8 +33,8 @@ public class Admob : MonoBehaviour
 		if(interstitial != null)
 			interstitial.Destroy();
 		interstitial = new InterstitialAd (adUnitId);
-		AdRequest adRequest1 = new AdRequest.Builder ().Build ();
-		interstitial.LoadAd (adRequest1);
+		AdRequest adRequest = new AdRequest.Builder ().Build ();
+		interstitial.LoadAd (adRequest);
 			
 	}
 

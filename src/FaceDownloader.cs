@@ -11,7 +11,7 @@ public class FaceDownloader : MonoBehaviour
     public UILabel download_count_label;
     public UIWidget boxCollider;
     private int download_count = 0;
-    private string face_noraml = "http://futhead.cursecdn.com/static/img/18/players/";
+    private string face_normal = "http://futhead.cursecdn.com/static/img/18/players/";
     private string face_inform = "http://futhead.cursecdn.com/static/img/18/players_alt/";
 
 
@@ -72,7 +72,7 @@ public class FaceDownloader : MonoBehaviour
                     }
                     else
                     {
-                        url = face_noraml;
+                        url = face_normal;
                     }
 
 

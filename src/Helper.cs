@@ -26,14 +26,11 @@ public class Helper
 
     public string uniqueID()
     {
-        System.DateTime epochStart = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
-        int cur_time = (int)(System.DateTime.UtcNow - epochStart).TotalSeconds;
-        int der = UnityEngine.Random.Range(0, 1000000);
-        int der2 = UnityEngine.Random.Range(0, 1000000);
+        int first = UnityEngine.Random.Range(0, 1000000);
+        int second = UnityEngine.Random.Range(0, 1000000);
         // The id is the two random numbers joined as text, so lengths vary and different pairs can
         // give the same string.
-        string id = "" + der + der2;
-        return id;
+        return "" + first + second;
     }
 
     /// <summary>

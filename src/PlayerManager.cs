@@ -49,12 +49,12 @@ public class PlayerManager : MonoBehaviour
         playedDrafts = p.PlayedDrafts;
     }
 
-    void Serialize(Player list)
+    void Serialize(Player player)
     {
         XmlSerializer s = new XmlSerializer(typeof(Player));
         string filePath = Application.persistentDataPath + "/player_stats.txt";
         TextWriter writer = new StreamWriter(filePath);
-        s.Serialize(writer, list);
+        s.Serialize(writer, player);
         writer.Close();
     }
 
@@ -65,8 +65,7 @@ public class PlayerManager : MonoBehaviour
         TextReader reader = new StreamReader(filePath);
         try
         {
-            Player tList = (Player)s.Deserialize(reader);
-            return tList;
+            return (Player)s.Deserialize(reader);
         }
         finally
         {

@@ -108,8 +108,7 @@ public class PromoCodeManager : MonoBehaviour
         TextReader reader = new StreamReader(filePath);
         try
         {
-            List<T> tList = (List<T>)s.Deserialize(reader);
-            return tList;
+            return (List<T>)s.Deserialize(reader);
         }
         finally
         {
